@@ -1,0 +1,80 @@
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Handlers;
+using Android.Graphics.Drawables;
+using AndroidX.AppCompat.Widget;
+using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Platform;
+
+namespace CalvaNor.CustomControls
+{
+    /// <summary>
+    /// Marker type so its own handler can replace the default Android Entry view.
+    /// </summary>
+    public class CustomBorderlessEntry : Entry
+    {
+        public CustomBorderlessEntry()
+        {
+        }
+    }
+
+    public class CustomBorderlessEntryHandler : EntryHandler
+    {
+        public static PropertyMapper<CustomBorderlessEntry, CustomBorderlessEntryHandler> PropertyMapper = new(ViewMapper)
+        {
+            [nameof(CustomBorderlessEntry.Placeholder)] = MapPlaceholder,
+            [nameof(CustomBorderlessEntry.Text)] = MapText,
+            [nameof(CustomBorderlessEntry.IsPassword)] = MapIsPassword
+        };
+
+        public CustomBorderlessEntryHandler() : base(PropertyMapper)
+        {
+        }
+
+        public CustomBorderlessEntryHandler(IPropertyMapper mapper) : base(mapper)
+        {
+        }
+
+        /// <summary>
+        /// Setting the background to null removes the Android underline, which is what makes the
+        /// entry borderless.
+        /// </summary>
+        protected override AppCompatEditText CreatePlatformView()
+        {
+            var editText = new AppCompatEditText(Platform.CurrentActivity);
+            editText.Background = null;
+
+            return editText;
+        }
+
+        protected override void ConnectHandler(AppCompatEditText platformView)
+        {
+            base.ConnectHandler(platformView);
+        }
+
+        protected override void DisconnectHandler(AppCompatEditText platformView)
+        {
+            // Disposes the native view before base teardown; it must not be touched after
+            // disconnecting.
+            platformView.Dispose();
+            base.DisconnectHandler(platformView);
+        }
+
+        public static void MapPlaceholder(CustomBorderlessEntryHandler handler, CustomBorderlessEntry entry)
+        {
+            handler.PlatformView.Hint = entry.Placeholder;
+        }
+
+        /// <summary>
+        /// Keeps the cursor where it was when the text is replaced; SetSelection throws if the old
+        /// position is past the end of shorter new text.
+        /// </summary>
+        public static void MapText(CustomBorderlessEntryHandler handler, CustomBorderlessEntry entry)
+        {
+            var editText = handler.PlatformView;
+            int cursorPosition = editText.SelectionStart;
+            handler.PlatformView.Text = entry.Text;
+            editText.SetSelection(cursorPosition);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace CalvaNor.Models
+{
+    /// <summary>
+    /// Empty marker type paired with CloseBottomSheetMessage.
+    /// </summary>
+    public class OpenBottomSheetMessage
+    {
+        public OpenBottomSheetMessage()
+        {
+        }
+    }
+}
