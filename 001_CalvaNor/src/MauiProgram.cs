@@ -2,7 +2,9 @@ using CalvaNor.CustomControls;
 using CommunityToolkit.Maui;
 using FFImageLoading.Maui;
 using Microsoft.Maui.Handlers;
+#if ANDROID
 using Microsoft.Maui.Controls.Compatibility.Platform.Android;
+#endif
 
 namespace CalvaNor;
 
@@ -40,6 +42,7 @@ public static class MauiProgram
                           });
 
 
+#if ANDROID
             // This changes the global Picker mapper, so every Picker in the app loses its native
             // underline and background, not just the ones on one page.
             PickerHandler.Mapper.AppendToMapping("Picker", (handler, view) =>
@@ -50,6 +53,7 @@ public static class MauiProgram
                 handler.PlatformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
                 handler.PlatformView.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Microsoft.Maui.Graphics.Colors.Transparent.ToAndroid());
             });
+#endif
 
             // One ApiManager and one HTTP handler are shared by the whole app, so any state they
             // hold lives across pages.
@@ -65,73 +69,116 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.Login.LoginPage>();
             builder.Services.AddTransient<ViewModels.Login.LoginViewModel>();
 
+#if PENDING
             builder.Services.AddTransient<Views.Home.HomePage>();
             builder.Services.AddTransient<ViewModels.Home.HomeViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.ForgotPassword.ForgotPasswordPage>();
             builder.Services.AddTransient<ViewModels.ForgotPassword.ForgotPasswordViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Account.AccountPage>();
             builder.Services.AddTransient<ViewModels.Account.AccountViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Account.AccountInfoPage>();
             builder.Services.AddTransient<ViewModels.Account.AccountInfoViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Progress.ProgressPage>();
             builder.Services.AddTransient<ViewModels.Progress.ProgressViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.MyPack.MyPackPage>();
             builder.Services.AddTransient<ViewModels.MyPack.MyPackViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.MyPack.ProductDisplayPage>();
             builder.Services.AddTransient<ViewModels.MyPack.ProductDisplayViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Credits.CreditsPage>();
             builder.Services.AddTransient<ViewModels.Credits.CreditsViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.ChangePassword.ChangePasswordPage>();
             builder.Services.AddTransient<ViewModels.ChangePassword.ChangePasswordViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Support.SupportPage>();
             builder.Services.AddTransient<ViewModels.Support.SupportViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.TermsAndConditions.AccTermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.AccTermsAndConditionsViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.TermsAndConditions.RewardsTermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.RewardsTermsConditionsViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.DeleteAccount.DeleteAccountPage>();
             builder.Services.AddTransient<ViewModels.DeleteAccount.DeleteAccountViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Chat.ChatContainerPage>();
             builder.Services.AddTransient<ViewModels.Chat.ChatContainerViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Explore.ExplorePage>();
             builder.Services.AddTransient<ViewModels.Explore.ExploreViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Explore.ExploreDetailPage>();
             builder.Services.AddTransient<ViewModels.Explore.ExploreDetailViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.ManageSubscription.ManageSubscriptionPage>();
             builder.Services.AddTransient<ViewModels.ManageSubscription.ManageSubscriptionViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.TermsAndConditions.TermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.TermsAndConditionsViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Assessment.KycPage>();
             builder.Services.AddTransient<ViewModels.Assessment.KycViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Assessment.AssessmentPage>();
             builder.Services.AddTransient<ViewModels.Assessment.AssessmentViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Medications.MedicationsAssessmentPage>();
             builder.Services.AddTransient<ViewModels.Medications.MedicationsAssessmentViewModel>();
             
             builder.Services.AddTransient<Views.Recommendations.RecommendationsPage>();
             builder.Services.AddTransient<ViewModels.Recommendations.RecommendationsViewModel>();
+#endif
 
             // This page is registered without its own view model, unlike the rest.
+#if PENDING
             builder.Services.AddTransient<Views.Recommendations.RecommendationsLoaderPage>();
             
             builder.Services.AddTransient<Views.ChangeOrderDate.ChangeOrderDatePage>();
@@ -139,18 +186,25 @@ public static class MauiProgram
             
             builder.Services.AddTransient<Views.BIllingShipping.BillingShippingPage>();
             builder.Services.AddTransient<ViewModels.BillingShipping.BillingShippingViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.ShopAll.ShopAllPage>();
             builder.Services.AddTransient<ViewModels.ShopAll.ShopAllViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.ShopAll.RecShopAllPage>();
             builder.Services.AddTransient<ViewModels.ShopAll.RecShopAllViewModel>();
+#endif
 
+#if PENDING
             builder.Services.AddTransient<Views.Checkout.CreateAccountPage>();
             builder.Services.AddTransient<ViewModels.Checkout.CreateAccountViewModel>();
             
             builder.Services.AddTransient<Views.CancellationReasonPopUp.CancellationReasonPopUpPage>();
             builder.Services.AddTransient<ViewModels.CancellationReasonPopUp.CancellationPopUpViewModel>();
+#endif
 
             // Registrations after Build have no effect, so every service must be added above.
             return builder.Build();

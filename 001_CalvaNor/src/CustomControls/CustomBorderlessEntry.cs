@@ -1,7 +1,8 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Handlers;
-using Android.Graphics.Drawables;
+#if ANDROID
 using AndroidX.AppCompat.Widget;
+#endif
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Platform;
@@ -35,6 +36,7 @@ namespace CalvaNor.CustomControls
         {
         }
 
+#if ANDROID
         /// <summary>
         /// Setting the background to null removes the Android underline, which is what makes the
         /// entry borderless.
@@ -60,9 +62,13 @@ namespace CalvaNor.CustomControls
             base.DisconnectHandler(platformView);
         }
 
+#endif
+
         public static void MapPlaceholder(CustomBorderlessEntryHandler handler, CustomBorderlessEntry entry)
         {
+#if ANDROID
             handler.PlatformView.Hint = entry.Placeholder;
+#endif
         }
 
         /// <summary>
@@ -71,10 +77,12 @@ namespace CalvaNor.CustomControls
         /// </summary>
         public static void MapText(CustomBorderlessEntryHandler handler, CustomBorderlessEntry entry)
         {
+#if ANDROID
             var editText = handler.PlatformView;
             int cursorPosition = editText.SelectionStart;
             handler.PlatformView.Text = entry.Text;
             editText.SetSelection(cursorPosition);
+#endif
         }
     }
 }

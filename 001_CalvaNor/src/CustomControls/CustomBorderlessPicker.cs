@@ -1,10 +1,8 @@
-using Android.Graphics.Drawables;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Platform;
-using AndroidX.AppCompat.Widget;
 
 namespace CalvaNor.CustomControls
 {

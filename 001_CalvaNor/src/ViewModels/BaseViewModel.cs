@@ -1,24 +1,14 @@
-using CalvaNor.Helper;
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using CalvaNor.Assets.Resources;
-using CalvaNor.CustomControls.CommonViews;
-using CommunityToolkit.Maui.Core;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Messaging.Messages;
-using CalvaNor.Enums;
-using CalvaNor.Helper.Utilities;
-using CalvaNor.Messages;
-using CalvaNor.Services;
 using Microsoft.Maui.Devices;
 using CalvaNor.Models.Assessment;
 using Preference = Microsoft.Maui.Storage.Preferences;
 using Newtonsoft.Json;
-using CalvaNor.Models.Tracker;
 
 namespace CalvaNor.ViewModels
 {

@@ -1,0 +1,9 @@
+namespace CalvaNor;
+
+public partial class AppShell : Shell
+{
+    public AppShell()
+    {
+        InitializeComponent();
+    }
+}
