@@ -69,10 +69,8 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.Login.LoginPage>();
             builder.Services.AddTransient<ViewModels.Login.LoginViewModel>();
 
-#if PENDING
             builder.Services.AddTransient<Views.Home.HomePage>();
             builder.Services.AddTransient<ViewModels.Home.HomeViewModel>();
-#endif
 
 #if PENDING
             builder.Services.AddTransient<Views.ForgotPassword.ForgotPasswordPage>();
@@ -154,10 +152,8 @@ public static class MauiProgram
             builder.Services.AddTransient<ViewModels.ManageSubscription.ManageSubscriptionViewModel>();
 #endif
 
-#if PENDING
             builder.Services.AddTransient<Views.TermsAndConditions.TermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.TermsAndConditionsViewModel>();
-#endif
 
 #if PENDING
             builder.Services.AddTransient<Views.Assessment.KycPage>();

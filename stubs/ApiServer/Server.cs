@@ -19,6 +19,7 @@ public static partial class Server
         var app = builder.Build();
         var store = app.Services.GetRequiredService<Store>();
         app.MapAccounts(store);
+        app.MapHome(store);
         return app;
     }
 

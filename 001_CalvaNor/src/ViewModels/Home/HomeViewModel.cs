@@ -298,9 +298,9 @@ namespace CalvaNor.ViewModels.Home
         }
 
         [RelayCommand]
-        async Task OpenExplore()
+        async Task OpenExplore(string list)
         {
-            await Shell.Current.GoToAsync("//ExplorePage");
+            await Shell.Current.GoToAsync("//ExplorePage?list=" + list);
         }
         [RelayCommand]
         async Task DDVideoTapped(object obj)

@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
 using CalvaNor.Utility.Interfaces;
 
 namespace CalvaNor.ViewModels.TermsAndConditions;

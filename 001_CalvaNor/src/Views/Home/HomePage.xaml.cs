@@ -1,13 +1,7 @@
 using System;
 using Microsoft.Extensions.DependencyInjection;
 using CalvaNor.Models;
-using CalvaNor.Services;
 using CalvaNor.ViewModels.Home;
-using CommunityToolkit.Maui.Alerts;
-using CalvaNor.Utilities;
-using CalvaNor.Views.Coach;
-using CalvaNor.Views.Dogs12Logs;
-using CalvaNor.Views.Subscription;
 using System.Threading.Tasks;
 
 namespace CalvaNor.Views.Home;
