@@ -72,10 +72,8 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.Home.HomePage>();
             builder.Services.AddTransient<ViewModels.Home.HomeViewModel>();
 
-#if PENDING
             builder.Services.AddTransient<Views.ForgotPassword.ForgotPasswordPage>();
             builder.Services.AddTransient<ViewModels.ForgotPassword.ForgotPasswordViewModel>();
-#endif
 
 #if PENDING
             builder.Services.AddTransient<Views.Account.AccountPage>();
@@ -155,20 +153,16 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.TermsAndConditions.TermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.TermsAndConditionsViewModel>();
 
-#if PENDING
             builder.Services.AddTransient<Views.Assessment.KycPage>();
             builder.Services.AddTransient<ViewModels.Assessment.KycViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.Assessment.AssessmentPage>();
             builder.Services.AddTransient<ViewModels.Assessment.AssessmentViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.Medications.MedicationsAssessmentPage>();
             builder.Services.AddTransient<ViewModels.Medications.MedicationsAssessmentViewModel>();
             
+#if PENDING
             builder.Services.AddTransient<Views.Recommendations.RecommendationsPage>();
             builder.Services.AddTransient<ViewModels.Recommendations.RecommendationsViewModel>();
 #endif
@@ -176,10 +170,14 @@ public static class MauiProgram
             // This page is registered without its own view model, unlike the rest.
 #if PENDING
             builder.Services.AddTransient<Views.Recommendations.RecommendationsLoaderPage>();
+#endif
             
+#if PENDING
             builder.Services.AddTransient<Views.ChangeOrderDate.ChangeOrderDatePage>();
             builder.Services.AddTransient<ViewModels.ChangeOrderDate.ChangeOrderDateViewModel>();
+#endif
             
+#if PENDING
             builder.Services.AddTransient<Views.BIllingShipping.BillingShippingPage>();
             builder.Services.AddTransient<ViewModels.BillingShipping.BillingShippingViewModel>();
 #endif

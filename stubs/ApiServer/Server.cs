@@ -18,8 +18,16 @@ public static partial class Server
             services.GetRequiredService<ILoggerFactory>().CreateLogger("CalvaNor.ApiServer")));
         var app = builder.Build();
         var store = app.Services.GetRequiredService<Store>();
+        app.Use((context, next) =>
+        {
+            lock (store.Requests)
+                store.Requests.Add(context.Request.Path.Value!.TrimStart('/'));
+            return next(context);
+        });
         app.MapAccounts(store);
         app.MapHome(store);
+        app.MapAssessment(store);
+        app.MapCatalog(store);
         return app;
     }
 

@@ -7,6 +7,9 @@ public sealed class Store(JsonObject seed, ILogger log)
 {
     public JsonObject Seed { get; } = seed;
     public ILogger Log { get; } = log;
+
+    /// <summary>The path of each call received, in order.</summary>
+    public List<string> Requests { get; } = [];
     public List<JsonObject> Customers { get; } = seed["customers"]!.AsArray().Select(c => c!.DeepClone().AsObject()).ToList();
 
     public JsonObject? Customer(string? id) => Customers.FirstOrDefault(c => (string?)c["c_id"] == id);

@@ -36,6 +36,9 @@ public abstract class Harness : IAsyncLifetime
 
     protected T Vm<T>() => (T)Phone.CurrentPage.BindingContext;
 
+    /// <summary>Whether the current page shows the text; read on the main thread.</summary>
+    protected bool Shows(string text) => Phone.Texts(Phone.CurrentPage).Contains(text);
+
     protected Task Go(string route) => Phone.Do(() => Phone.Shell.GoToAsync(route));
 
     protected Task<bool> Pref(string key) => Phone.Read(() => Preferences.Default.Get(key, false));

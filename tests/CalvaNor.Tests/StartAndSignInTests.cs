@@ -55,7 +55,7 @@ public class StartAndSignInTests : Harness
     public async Task A_wrong_password_shows_the_server_message_and_stores_nothing()
     {
         await SignIn(password: "wrong");
-        await Phone.Until(() => Texts().Contains("Invalid email or password."));
+        await Phone.Until(() => Shows("Invalid email or password."));
         Assert.Null(await PrefText("CustomerID"));
         Assert.Equal("//LoginPage", Phone.Route);
     }
@@ -74,6 +74,4 @@ public class StartAndSignInTests : Harness
         Assert.Equal(("C1000", "ana@example.com", "Ana"), (await PrefText("CustomerID"), await PrefText("Email"), await PrefText("FirstName")));
         Assert.Contains("\"gender\":\"F\"", await PrefText("SignupData"));
     }
-
-    List<string> Texts() => CalvaNor.Device.Phone.Texts(Phone.CurrentPage);
 }

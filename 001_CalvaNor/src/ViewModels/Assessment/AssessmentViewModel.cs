@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using CalvaNor.ApiManager;
 using CalvaNor.Helpers;
 using CalvaNor.Models.Assessment;
-using CalvaNor.Services.CustomerService;
 
 namespace CalvaNor.ViewModels.Assessment
 {
@@ -315,6 +314,8 @@ namespace CalvaNor.ViewModels.Assessment
                         QuestionAnswerId = answerOption.AnswerId.Trim(),
                         ActualAnswer = answerOption.AnswerId[answerOption.AnswerId.Trim().Length - 1].ToString()
                     };
+                    // A radio question has one answer: any pre-checked on coming back is replaced.
+                    AnswerList.Clear();
                     AnswerList.Add(answer);
                     // A radio choice submits at once; SubmitAdvisorQuestions clears AnswerList
                     // when another question follows.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CalvaNor.ApiManager;
+using CalvaNor.Helpers;
 using System.Text.RegularExpressions;
 using CalvaNor.Models.Assessment;
 using System.Threading.Tasks;
@@ -275,6 +276,10 @@ namespace CalvaNor.ViewModels.Assessment
                     Preferences.Default.Set("CustomerID", signupResponseData.Data.Cid);
                     Preferences.Default.Set("SignupData", JsonConvert.SerializeObject(signupRequestData));
                     Preferences.Default.Set("HasStartedAssessment", true);
+                    // A new assessment starts in the default flow, whatever flow the last one switched to.
+                    Config.AssessmentApiEndpoint = AssessmentConfig.Config["Default"].ApiEndpoint;
+                    Config.AssessmentChannelId = AssessmentConfig.Config["Default"].ChannelId;
+                    Config.StartingQuestionId = AssessmentConfig.Config["Default"].StartingQuestionId;
                     // Callers pass false when they navigate themselves, to recommendations or to a
                     // resumed assessment.
                     if (GoToAssessmentPage)

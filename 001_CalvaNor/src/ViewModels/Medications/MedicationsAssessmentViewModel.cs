@@ -8,10 +8,6 @@ using CalvaNor.Models.Assessment;
 using CalvaNor.Models.Medications;
 using CalvaNor.Models.Recommendations;
 
-using Pharma.NutraceuticalsAssessment.Model;
-
-using ServiceCollector.Services;
-
 namespace CalvaNor.ViewModels.Medications
 {
     public partial class MedicationsAssessmentViewModel : BaseViewModel

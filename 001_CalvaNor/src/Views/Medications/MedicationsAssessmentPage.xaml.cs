@@ -5,6 +5,7 @@ using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Layouts;
 using CalvaNor.CustomControls;
 using CalvaNor.ViewModels;
+using CalvaNor.ViewModels.Medications;
 
 /// <summary>
 /// Represents the MedicationsAssessmentPage. The page provides many functionalities.
@@ -17,6 +18,10 @@ public partial class MedicationsAssessmentPage : ContentPage
     private Grid AlphabetsGrid;
     private CustomBorderlessEntry SearchEntry;
     private StackLayout BG;
+    private readonly MedicationsAssessmentViewModel vm;
+
+    /// <summary>Set by the page that opens this one: true when it is opened from the account.</summary>
+    public bool IsFromUserLogin { get; set; }
 
     /// <summary>
     /// Initializes a new instance of the <see cref="MedicationsAssessmentPage" /> class.
@@ -24,6 +29,13 @@ public partial class MedicationsAssessmentPage : ContentPage
     public MedicationsAssessmentPage()
     {
         this.InitializeComponent();
+        BindingContext = vm = IPlatformApplication.Current.Services.GetRequiredService<MedicationsAssessmentViewModel>();
+    }
+
+    protected override async void OnAppearing()
+    {
+        base.OnAppearing();
+        await vm.GetMedications(IsFromUserLogin);
     }
 
     /// <summary>
@@ -38,7 +50,7 @@ public partial class MedicationsAssessmentPage : ContentPage
     /// </summary>
     private void InitializeComponent()
     {
-        var nameScope = new NameScope();
+        INameScope nameScope = new NameScope();
         NameScope.SetNameScope(this, nameScope);
         nameScope.RegisterName("this", this);
 
@@ -394,5 +406,66 @@ public partial class MedicationsAssessmentPage : ContentPage
         rootLayout.Children.Add(this.BG);
 
         this.Content = rootLayout;
+    }
+
+    /// <summary>A row of the medications list: its check image and name; a tap picks it.</summary>
+    private sealed class cz
+    {
+        public MedicationsAssessmentPage root;
+        public object[] parentValues;
+
+        public object LoadDataTemplate()
+        {
+            var row = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, Padding = new Thickness(0, 5) };
+            var image = new Image { HeightRequest = 24, WidthRequest = 24 };
+            image.SetBinding(Image.SourceProperty, nameof(Models.Medications.Medication.CheckBoxImage));
+            var name = new Label { Style = GetResource<Style>("RegularFont"), FontSize = 16, VerticalOptions = LayoutOptions.Center };
+            name.SetBinding(Label.TextProperty, nameof(Models.Medications.Medication.MedicationName));
+            row.Children.Add(image);
+            row.Children.Add(name);
+            row.GestureRecognizers.Add(Tap(root, "BindingContext.CheckBoxClickedCommand"));
+            return new ViewCell { View = row };
+        }
+    }
+
+    /// <summary>A chip of a picked medication; a tap removes it.</summary>
+    private sealed class da
+    {
+        public MedicationsAssessmentPage root;
+        public object[] parentValues;
+
+        public object LoadDataTemplate()
+        {
+            var chip = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 5, Padding = new Thickness(10, 5), Margin = new Thickness(0, 0, 5, 5) };
+            var name = new Label { TextColor = GetResource<Color>("TitleTextColor"), FontSize = 14 };
+            name.SetBinding(Label.TextProperty, nameof(Models.Medications.Medication.MedicationName));
+            chip.Children.Add(name);
+            chip.Children.Add(new Image { Source = "close", HeightRequest = 12, WidthRequest = 12 });
+            chip.GestureRecognizers.Add(Tap(root, "BindingContext.RemoveSelectedMedicineCommand"));
+            return chip;
+        }
+    }
+
+    /// <summary>A row of the picked medications list; a tap removes it.</summary>
+    private sealed class db
+    {
+        public MedicationsAssessmentPage root;
+        public object[] parentValues;
+
+        public object LoadDataTemplate()
+        {
+            var name = new Label { FontSize = 16, Padding = new Thickness(10, 5) };
+            name.SetBinding(Label.TextProperty, nameof(Models.Medications.Medication.MedicationName));
+            name.GestureRecognizers.Add(Tap(root, "BindingContext.RemoveSelectedMedicineCommand"));
+            return new ViewCell { View = name };
+        }
+    }
+
+    private static TapGestureRecognizer Tap(MedicationsAssessmentPage root, string command)
+    {
+        var tap = new TapGestureRecognizer();
+        tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(command, source: root));
+        tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+        return tap;
     }
 }
