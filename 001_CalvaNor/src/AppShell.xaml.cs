@@ -10,5 +10,9 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(Views.Assessment.KycPage), typeof(Views.Assessment.KycPage));
         Routing.RegisterRoute(nameof(Views.Assessment.AssessmentPage), typeof(Views.Assessment.AssessmentPage));
         Routing.RegisterRoute(nameof(Views.Medications.MedicationsAssessmentPage), typeof(Views.Medications.MedicationsAssessmentPage));
+        Routing.RegisterRoute(nameof(Views.Recommendations.RecommendationsLoaderPage), typeof(Views.Recommendations.RecommendationsLoaderPage));
+        Routing.RegisterRoute(nameof(Views.Recommendations.RecommendationsPage), typeof(Views.Recommendations.RecommendationsPage));
+        Routing.RegisterRoute(nameof(Views.ShopAll.RecShopAllPage), typeof(Views.ShopAll.RecShopAllPage));
+        Routing.RegisterRoute(nameof(Views.Checkout.CreateAccountPage), typeof(Views.Checkout.CreateAccountPage));
     }
 }

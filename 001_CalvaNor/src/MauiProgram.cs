@@ -59,6 +59,7 @@ public static class MauiProgram
             // hold lives across pages.
             builder.Services.AddSingleton<ApiManager.IApiManager, ApiManager.ApiManager>();
             builder.Services.AddSingleton<Utility.Interfaces.IHttpHandler, Utility.HttpClientHandler>();
+            builder.Services.AddSingleton<Utility.Interfaces.ILocaleService, Utility.LocaleService>();
 
 
             // Pages and view models are transient: each resolution builds a fresh instance, so
@@ -162,15 +163,11 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.Medications.MedicationsAssessmentPage>();
             builder.Services.AddTransient<ViewModels.Medications.MedicationsAssessmentViewModel>();
             
-#if PENDING
             builder.Services.AddTransient<Views.Recommendations.RecommendationsPage>();
             builder.Services.AddTransient<ViewModels.Recommendations.RecommendationsViewModel>();
-#endif
 
             // This page is registered without its own view model, unlike the rest.
-#if PENDING
             builder.Services.AddTransient<Views.Recommendations.RecommendationsLoaderPage>();
-#endif
             
 #if PENDING
             builder.Services.AddTransient<Views.ChangeOrderDate.ChangeOrderDatePage>();
@@ -187,15 +184,13 @@ public static class MauiProgram
             builder.Services.AddTransient<ViewModels.ShopAll.ShopAllViewModel>();
 #endif
 
-#if PENDING
             builder.Services.AddTransient<Views.ShopAll.RecShopAllPage>();
             builder.Services.AddTransient<ViewModels.ShopAll.RecShopAllViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.Checkout.CreateAccountPage>();
             builder.Services.AddTransient<ViewModels.Checkout.CreateAccountViewModel>();
             
+#if PENDING
             builder.Services.AddTransient<Views.CancellationReasonPopUp.CancellationReasonPopUpPage>();
             builder.Services.AddTransient<ViewModels.CancellationReasonPopUp.CancellationPopUpViewModel>();
 #endif

@@ -10,11 +10,19 @@ static class Catalog
     {
         app.MapPost("/recommendedproducts", async (HttpRequest request) =>
         {
-            var customer = store.Customer((string?)(await Server.Body(request))["c_id"]);
+            var body = await Server.Body(request);
+            var customer = store.Customer((string?)body["c_id"]);
             if (customer == null)
                 return Server.Refuse("Customer not found");
             var protocols = Recommend(store, customer);
+            customer["channel"] = (int?)body["chn"];
             customer["recommended"] = new JsonArray(protocols.Select(p => (JsonNode)(string)p["protocol_id"]!).ToArray());
+            // The recommended protocols start in the cart.
+            customer["cart"] = new JsonObject();
+            customer["active"] = new JsonArray(protocols.Select(p => (JsonNode)(string)p["protocol_id"]!).ToArray());
+            foreach (var protocol in protocols)
+                foreach (var product in Allowed(store, customer, protocol))
+                    Cart.Add(customer, (string)product["uniqueid"]!, (string)protocol["protocol_id"]!, 1);
             return Server.Ok(new
             {
                 c_id = (string?)customer["c_id"],

@@ -28,6 +28,7 @@ public static partial class Server
         app.MapHome(store);
         app.MapAssessment(store);
         app.MapCatalog(store);
+        app.MapCart(store);
         return app;
     }
 

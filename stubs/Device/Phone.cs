@@ -66,6 +66,16 @@ public sealed class Phone : IDisposable
         {
             // A screen's renderer builds a tab's page when it is shown; headless, the phone does.
             void Show() => ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
+            // On a phone a popped page leaves the window before it is told it was navigated from;
+            // headless MAUI would otherwise wait for the platform to unload it.
+            var stack = new List<Page>();
+            shell.Navigating += (_, e) => stack = shell.Navigation.NavigationStack.OfType<Page>().ToList();
+            shell.Navigated += (_, e) =>
+            {
+                if (e.Source is ShellNavigationSource.Pop or ShellNavigationSource.PopToRoot)
+                    foreach (var page in stack.Except(shell.Navigation.NavigationStack))
+                        page.SetValue(WindowKey, null);
+            };
             shell.PropertyChanged += (_, e) =>
             {
                 if (e.PropertyName != nameof(Shell.CurrentState))
@@ -95,6 +105,9 @@ public sealed class Phone : IDisposable
         alert.SetResult(answer);
         return Task.FromResult(answer);
     }
+
+    static readonly BindablePropertyKey WindowKey = (BindablePropertyKey)typeof(VisualElement)
+        .GetField("WindowPropertyKey", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.GetValue(null)!;
 
     public Shell Shell => (Shell)Window.Page!;
 

@@ -15,13 +15,14 @@ public abstract class Harness : IAsyncLifetime
     protected WebApplication Server = null!;
     protected CalvaNor.ApiServer.Store Store = null!;
     protected Phone Phone = null!;
+    protected string Url = null!;
 
     public async Task InitializeAsync()
     {
         Server = CalvaNor.ApiServer.Server.Create(["--urls", "http://127.0.0.1:0", "--video-token", VideoToken]);
         await Server.StartAsync();
         Store = Server.Services.GetRequiredService<CalvaNor.ApiServer.Store>();
-        var url = Server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
+        var url = Url = Server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
         Phone = await Phone.Start(url + "/", url + "/video", VideoToken, _ => { });
     }
 
@@ -44,6 +45,27 @@ public abstract class Harness : IAsyncLifetime
     protected Task<bool> Pref(string key) => Phone.Read(() => Preferences.Default.Get(key, false));
 
     protected Task<string> PrefText(string key) => Phone.Read(() => Preferences.Default.Get(key, (string)null!));
+
+    protected System.Text.Json.Nodes.JsonObject Customer(string id) => Store.Customer(id)!;
+
+    /// <summary>Calls the API stand-in directly, to set a customer up.</summary>
+    protected async Task Post(string path, object body)
+    {
+        using var http = new HttpClient();
+        (await http.PostAsync(Url + "/" + path, System.Net.Http.Json.JsonContent.Create(body))).EnsureSuccessStatusCode();
+    }
+
+    /// <summary>Gives the seeded customer Ana finished answers on energy and stress, and the pack recommended for them.</summary>
+    protected async Task Recommended(int channel = 11)
+    {
+        Customer("C1000")["answers"] = System.Text.Json.Nodes.JsonNode.Parse("""{"61200":[{"question_answer_id":"61200A"},{"question_answer_id":"61200B"}]}""");
+        await Post("recommendedproducts", new { c_id = "C1000", chn = channel });
+        await Phone.Do(() =>
+        {
+            Preferences.Default.Set("CustomerID", "C1000");
+            Preferences.Default.Set("SignupData", """{"first_name":"Ana","email":"ana@example.com","gender":"F","Age":36}""");
+        });
+    }
 
     /// <summary>Signs the seeded customer in through the login screen, as a person would.</summary>
     protected async Task SignIn(string email = "ana@example.com", string password = "Secret#123")

@@ -201,4 +201,31 @@ public class OnboardingTests : Harness
         await Phone.Tap("I'm not currently taking any prescription medications");
         Assert.Equal(("assessment_checkbox_checked", 0, true), await Phone.Read(() => (vm.CheckBoxImage, vm.SelectedMedications.Count, vm.EnableNextButton)));
     }
+
+    [Fact]
+    public async Task Medications_next_posts_them_then_the_loader_opens_the_recommendations_and_back_returns_past_it()
+    {
+        Customer("C1000")["answers"] = System.Text.Json.Nodes.JsonNode.Parse("""{"61200":[{"question_answer_id":"61200A"}]}""");
+        await Phone.Do(() =>
+        {
+            Preferences.Default.Set("CustomerID", "C1000");
+            Preferences.Default.Set("SignupData", "{\"gender\":\"F\",\"Age\":36}");
+        });
+        await Go("AssessmentPage");
+        await Go("MedicationsAssessmentPage");
+        var vm = await Phone.Read(Vm<MedicationsAssessmentViewModel>);
+        await Phone.Until(() => vm.MedicationsList?.Count == 10);
+        await Phone.Type("e.g. Metformin", "war");
+        await Phone.Do(() => vm.CheckBoxClickedCommand.Execute(vm.MedicationsList.Single()));
+        await Phone.Do(() => vm.NextCommand.ExecuteAsync(null));
+        Assert.Equal("//AboutUsPage/AssessmentPage/MedicationsAssessmentPage/RecommendationsLoaderPage", Phone.Route);
+        var customer = Customer("C1000");
+        Assert.Equal("M011", (string?)customer["meds"]![0]!["question_answer_id"]);
+        Assert.Equal(["10"], customer["recommended"]!.AsArray().Select(r => (string?)r));
+        Assert.DoesNotContain("P100", customer["cart"]!.AsObject().Select(l => l.Key));
+
+        await Phone.Until(() => Phone.Route.EndsWith("/RecommendationsPage"), seconds: 20);
+        await Phone.Do(() => Vm<ViewModels.Recommendations.RecommendationsViewModel>().ClickRecommendationsBackCommand.ExecuteAsync(null));
+        await Phone.Until(() => Phone.Route == "//AboutUsPage/AssessmentPage");
+    }
 }

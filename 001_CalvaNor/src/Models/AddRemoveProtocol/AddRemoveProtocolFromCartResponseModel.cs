@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using CalvaNor.Models.AddRemoveSupplement;
-using CalvaNor.Models.GetProtocol;
 
 namespace CalvaNor.Models.AddRemoveProtocol
 {

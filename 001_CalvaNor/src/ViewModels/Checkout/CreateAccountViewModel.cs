@@ -38,6 +38,9 @@ namespace CalvaNor.ViewModels.Checkout
         [ObservableProperty]
         bool showPasswordMatchAlertMessage;
 
+        [ObservableProperty]
+        bool showCreateBtn = true;
+
         public CreateAccountViewModel(IApiManager apiManager)
         {
             // Expects signup data saved under "SignupData" by an earlier step; the email shown

@@ -263,9 +263,10 @@ namespace CalvaNor.ViewModels.Recommendations
                     {
                         if (getResponse.Success && getResponse != null)
                         {
-                            // After a successful add or remove the bottom sheet opens, but the
-                            // recommendations and prices are not reloaded here, unlike the
-                            // protocol cart commands.
+                            // After a successful add or remove the prices reload and the bottom
+                            // sheet shows the server's message, as for the protocol cart commands.
+                            await GetRecommendationsAsync();
+                            SuccessMessage = getResponse.ResponseMessage;
                             WeakReferenceMessenger.Default.Send(new OpenBottomSheetMessage());
                         }
                         else
@@ -321,6 +322,8 @@ namespace CalvaNor.ViewModels.Recommendations
                     {
                         if (getResponse.Success && getResponse != null)
                         {
+                            await GetRecommendationsAsync();
+                            SuccessMessage = getResponse.ResponseMessage;
                             WeakReferenceMessenger.Default.Send(new OpenBottomSheetMessage());
                         }
                         else

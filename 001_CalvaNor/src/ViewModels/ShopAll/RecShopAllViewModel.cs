@@ -1,4 +1,10 @@
+using System.Collections.ObjectModel;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using CalvaNor.ApiManager;
+using CalvaNor.Models;
+using CalvaNor.Models.MyPack;
 using CalvaNor.Models.Recommendations;
 using CalvaNor.Models.ShopAll;
 using CalvaNor.Utility.Interfaces;
@@ -24,6 +30,9 @@ public partial class RecShopAllViewModel : BaseViewModel
 
     [ObservableProperty]
     bool noResultsView;
+
+    [ObservableProperty]
+    string successMessage;
 
     public RecShopAllViewModel(IApiManager apiManager)
     {
@@ -72,5 +81,59 @@ public partial class RecShopAllViewModel : BaseViewModel
         AllProducts = _AllProductsUnFiltered;
         TopSellingUnderline = Colors.Transparent;
         AllSellingUnderline = (Color)Application.Current.Resources["HyperLinkBlue"];
+    }
+
+    [RelayCommand]
+    void Search(TextChangedEventArgs args)
+    {
+        AllProducts = new ObservableCollection<Product>(_AllProductsUnFiltered.Where(x => x.ProductName.Contains(args.NewTextValue.Trim(), StringComparison.OrdinalIgnoreCase)));
+        NoResultsView = AllProducts.Count == 0;
+    }
+
+    [RelayCommand]
+    Task AddTapped(Product product) => ChangeQuantity(product, "addsupplement", 1);
+
+    [RelayCommand]
+    Task RemoveTapped(Product product) => ChangeQuantity(product, "removesupplement", -1);
+
+    /// <summary>Adds or removes one of the product in the cart; the sheet shows the server's message.</summary>
+    async Task ChangeQuantity(Product product, string endpoint, int change)
+    {
+        try
+        {
+            var request = new AddRemoveProtocolSuppRequest
+            {
+                Cid = Preferences.Default.Get("CustomerID", string.Empty),
+                NdcCode = product.UniqueId,
+                Quantity = 1
+            };
+            var response = await _ApiManager.PostApiAsync<AddRemoveProtocolSuppRequest, AddRemoveProtocolSuppResponse>(request, Config.GetBaseUrl() + endpoint);
+            if (response.Success)
+            {
+                product.AddedQuantity = Math.Max(0, Convert.ToInt32(product.AddedQuantity) + change).ToString();
+            }
+            SuccessMessage = response.ResponseMessage;
+            WeakReferenceMessenger.Default.Send(new OpenBottomSheetMessage());
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    [RelayCommand]
+    async Task ProductImageTapped(Product product)
+    {
+        await Shell.Current.GoToAsync("ProductDisplayPage", true, new Dictionary<string, object>
+        {
+            ["UniqueId"] = product.UniqueId,
+            ["PillName"] = product.ProductName,
+            ["ShowAddBtn"] = true
+        });
+    }
+
+    [RelayCommand]
+    void CloseFilter()
+    {
+        WeakReferenceMessenger.Default.Send(new CloseBottomSheetMessage());
     }
 }

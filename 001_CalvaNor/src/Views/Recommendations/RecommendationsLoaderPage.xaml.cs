@@ -28,7 +28,9 @@ public partial class RecommendationsLoaderPage : ContentPage
             // recommendations.
             Config.CanNavigateBack = false;
             // Two pops, one per screen: back past this loader and then the screen before it, so
-            // returning from the recommendations does not land on the loader again.
+            // returning from the recommendations does not land on the loader again. They wait
+            // until the pop that revealed this page has finished.
+            await Task.Yield();
             await Shell.Current.GoToAsync("..");
             await Shell.Current.GoToAsync("..");
         }

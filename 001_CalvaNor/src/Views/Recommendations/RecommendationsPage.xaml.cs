@@ -51,4 +51,18 @@ public partial class RecommendationsPage : ContentPage
         await _RecommendationsViewModel.GetRecommendationsAsync();
         ShowNextSkeletonView.IsVisible = false;
     }
+
+    private sealed partial class PageScope
+    {
+        internal sealed partial class ScopeItem
+        {
+            /// <summary>
+            /// Declared explicitly so a parameterless constructor still exists if another
+            /// partial part adds constructors with parameters.
+            /// </summary>
+            public ScopeItem()
+            {
+            }
+        }
+    }
 }
