@@ -14,5 +14,8 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(Views.Recommendations.RecommendationsPage), typeof(Views.Recommendations.RecommendationsPage));
         Routing.RegisterRoute(nameof(Views.ShopAll.RecShopAllPage), typeof(Views.ShopAll.RecShopAllPage));
         Routing.RegisterRoute(nameof(Views.Checkout.CreateAccountPage), typeof(Views.Checkout.CreateAccountPage));
+        Routing.RegisterRoute(nameof(Views.MyPack.MyPackPage), typeof(Views.MyPack.MyPackPage));
+        Routing.RegisterRoute(nameof(Views.MyPack.ProductDisplayPage), typeof(Views.MyPack.ProductDisplayPage));
+        Routing.RegisterRoute(nameof(Views.ShopAll.ShopAllPage), typeof(Views.ShopAll.ShopAllPage));
     }
 }

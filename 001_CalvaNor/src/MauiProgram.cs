@@ -91,15 +91,11 @@ public static class MauiProgram
             builder.Services.AddTransient<ViewModels.Progress.ProgressViewModel>();
 #endif
 
-#if PENDING
             builder.Services.AddTransient<Views.MyPack.MyPackPage>();
             builder.Services.AddTransient<ViewModels.MyPack.MyPackViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.MyPack.ProductDisplayPage>();
             builder.Services.AddTransient<ViewModels.MyPack.ProductDisplayViewModel>();
-#endif
 
 #if PENDING
             builder.Services.AddTransient<Views.Credits.CreditsPage>();
@@ -179,10 +175,8 @@ public static class MauiProgram
             builder.Services.AddTransient<ViewModels.BillingShipping.BillingShippingViewModel>();
 #endif
 
-#if PENDING
             builder.Services.AddTransient<Views.ShopAll.ShopAllPage>();
             builder.Services.AddTransient<ViewModels.ShopAll.ShopAllViewModel>();
-#endif
 
             builder.Services.AddTransient<Views.ShopAll.RecShopAllPage>();
             builder.Services.AddTransient<ViewModels.ShopAll.RecShopAllViewModel>();

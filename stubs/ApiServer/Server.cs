@@ -29,6 +29,7 @@ public static partial class Server
         app.MapAssessment(store);
         app.MapCatalog(store);
         app.MapCart(store);
+        app.MapOrders(store);
         return app;
     }
 

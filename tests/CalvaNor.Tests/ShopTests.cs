@@ -51,6 +51,8 @@ public class ShopTests : Harness
         Assert.Equal(("46.00", 1), (vm.SubTotal, (int)Customer("C1000")["cart"]!["P100"]!["qty"]!));
         await Phone.Do(() => vm.RemoveProtocolTappedCommand.ExecuteAsync(Pill("P100")));
         Assert.Equal("You need at least one Vitamin B12 in your pack.", Phone.Alerts[^1].Message);
+        await Phone.Do(() => vm.ProductImageTappedCommand.ExecuteAsync(Pill("P101")));
+        await Phone.Until(() => Phone.Route.EndsWith("/RecommendationsPage/ProductDisplayPage") && Shows("Iron Complex") && Shows("Add to my next order"));
     }
 
     [Fact]

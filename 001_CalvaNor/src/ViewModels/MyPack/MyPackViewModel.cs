@@ -431,8 +431,9 @@ namespace CalvaNor.ViewModels.MyPack
         }
 
         [RelayCommand]
-        void ReactivateSubscription()
+        async Task ReactivateSubscription()
         {
+            await Shell.Current.GoToAsync("ManageSubscriptionPage");
         }
         #endregion
 

@@ -2,10 +2,8 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using CalvaNor.ApiManager;
-using CalvaNor.LocalDB;
 using CalvaNor.Models;
 using CalvaNor.Models.MyPack;
-using CalvaNor.Popups;
 using System.Net;
 
 namespace CalvaNor.ViewModels.MyPack

@@ -358,4 +358,57 @@ public partial class MyPackPage : global::Microsoft.Maui.Controls.ContentPage
 			Children = { mainLayout, sheet }
 		};
 	}
+
+	private MyPackPage @this;
+	private BottomSheet Sheet;
+
+	static TapGestureRecognizer Tap(MyPackPage root, string command)
+	{
+		var tap = new TapGestureRecognizer();
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext." + command, source: root));
+		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+		return tap;
+	}
+
+	/// <summary>A pill of the pack: its image (opens its details), name, quantity, and - and +.</summary>
+	sealed class PillItemTemplate
+	{
+		internal MyPackPage root;
+
+		internal object LoadDataTemplate()
+		{
+			var image = new Image { HeightRequest = 40, WidthRequest = 40 };
+			image.SetBinding(Image.SourceProperty, nameof(Models.Misc.PillModel.ImagePath));
+			image.GestureRecognizers.Add(Tap(root, "ProductImageTappedCommand"));
+			var name = new Label { FontSize = 14, VerticalOptions = LayoutOptions.Center };
+			name.SetBinding(Label.TextProperty, nameof(Models.Misc.PillModel.PillName));
+			var remove = new Label { Text = "-", FontSize = 20, Padding = new Thickness(10, 0) };
+			remove.GestureRecognizers.Add(Tap(root, "RemoveProductTappedCommand"));
+			var quantity = new Label { FontSize = 14, VerticalOptions = LayoutOptions.Center };
+			quantity.SetBinding(Label.TextProperty, nameof(Models.Misc.PillModel.Quantity));
+			var add = new Label { Text = "+", FontSize = 20, Padding = new Thickness(10, 0) };
+			add.GestureRecognizers.Add(Tap(root, "AddProductTappedCommand"));
+			return new HorizontalStackLayout { Spacing = 5, Padding = new Thickness(0, 5), Children = { image, name, remove, quantity, add } };
+		}
+	}
+
+	/// <summary>A protocol of the pack: its name and, once expanded, its pills.</summary>
+	sealed class ProtocolItemTemplate
+	{
+		internal MyPackPage root;
+
+		internal object LoadDataTemplate()
+		{
+			var name = new Label { FontAttributes = FontAttributes.Bold, FontSize = 16 };
+			name.SetBinding(Label.TextProperty, nameof(Models.Misc.ProtocolModel.ProtocolName));
+			var expander = new Image { HeightRequest = 16 };
+			expander.SetBinding(Image.SourceProperty, nameof(Models.Misc.ProtocolModel.ExpanderIcon));
+			expander.GestureRecognizers.Add(Tap(root, "DropDownIconTappedCommand"));
+			var pills = new StackLayout();
+			pills.SetBinding(VisualElement.IsVisibleProperty, nameof(Models.Misc.ProtocolModel.Expanded));
+			pills.SetBinding(BindableLayout.ItemsSourceProperty, nameof(Models.Misc.ProtocolModel.Products));
+			BindableLayout.SetItemTemplate(pills, new DataTemplate(new PillItemTemplate { root = root }.LoadDataTemplate));
+			return new StackLayout { Children = { new HorizontalStackLayout { Spacing = 10, Children = { name, expander } }, pills } };
+		}
+	}
 }

@@ -41,10 +41,9 @@ public partial class MyPackPage : ContentPage
     protected override async void OnAppearing()
     {
         base.OnAppearing();
-        // Both loads start before either is awaited, so they run concurrently. The page is shown
-        // once WhenAll finishes or one load fails.
-        Task first_response = _MyPackViewModel.GetOrderData();
-        Task second_response = _MyPackViewModel.GetStandingOrderData();
-        await Task.WhenAll(first_response, second_response);
+        // The standing order loads first: the order status of a cancelled subscription names the
+        // customer, whose first name comes with the standing order.
+        await _MyPackViewModel.GetStandingOrderData();
+        await _MyPackViewModel.GetOrderData();
     }
 }

@@ -2,18 +2,34 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using CalvaNor.Models;
 using CalvaNor.ViewModels;
+using CalvaNor.ViewModels.ShopAll;
+using CalvaNor.Models.ShopAll;
+using CommunityToolkit.Mvvm.Messaging;
 using System.Diagnostics;
 
 namespace CalvaNor.Views.ShopAll;
 
 public partial class ShopAllPage : ContentPage
 {
+    private readonly ShopAllViewModel _ShopAllViewModel;
+
     public ShopAllPage(ShopAllViewModel viewModel)
     {
         try
         {
             InitializeComponent();
-            BindingContext = viewModel;
+            BindingContext = _ShopAllViewModel = viewModel;
+            Sheet.IsVisible = false;
+            WeakReferenceMessenger.Default.Register<OpenBottomSheetMessage>(this, async (recipient, message) =>
+            {
+                Sheet.IsVisible = true;
+                await Sheet.OpenSheet();
+            });
+            WeakReferenceMessenger.Default.Register<CloseBottomSheetMessage>(this, async (recipient, message) =>
+            {
+                await Sheet.CloseSheet();
+                Sheet.IsVisible = false;
+            });
         }
         catch (Exception ex)
         {
@@ -30,16 +46,25 @@ public partial class ShopAllPage : ContentPage
     {
         try
         {
-            // Only a tap on a Frame whose BindingContext is a Product, on a page bound to
+            // Only a tap on a Frame whose BindingContext is a Supplement, on a page bound to
             // ShopAllViewModel, opens details; any other sender is ignored silently.
-            if (sender is Frame frame && frame.BindingContext is Product product && BindingContext is ShopAllViewModel viewModel)
+            if (sender is Frame frame && frame.BindingContext is Supplement product && BindingContext is ShopAllViewModel viewModel)
             {
-                await viewModel.OpenProductCommand.ExecuteAsync(product);
+                await viewModel.ProductImageTappedCommand.ExecuteAsync(product);
             }
         }
         catch (Exception ex)
         {
             Debug.WriteLine($"❌ [ShopAllPage] Error handling product tap: {ex.Message}");
         }
+    }
+
+    /// <summary>Loads the categories, the remaining recommendations and then the whole shop.</summary>
+    protected override async void OnAppearing()
+    {
+        base.OnAppearing();
+        await _ShopAllViewModel.ExecuteShowCategoriesPopup();
+        await _ShopAllViewModel.GetRemainingRecommendations();
+        await _ShopAllViewModel.GetAllSupplements();
     }
 }
