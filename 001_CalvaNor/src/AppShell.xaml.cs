@@ -17,5 +17,7 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(Views.MyPack.MyPackPage), typeof(Views.MyPack.MyPackPage));
         Routing.RegisterRoute(nameof(Views.MyPack.ProductDisplayPage), typeof(Views.MyPack.ProductDisplayPage));
         Routing.RegisterRoute(nameof(Views.ShopAll.ShopAllPage), typeof(Views.ShopAll.ShopAllPage));
+        Routing.RegisterRoute(nameof(Views.ChangeOrderDate.ChangeOrderDatePage), typeof(Views.ChangeOrderDate.ChangeOrderDatePage));
+        Routing.RegisterRoute(nameof(Views.TermsAndConditions.RewardsTermsAndConditionsPage), typeof(Views.TermsAndConditions.RewardsTermsAndConditionsPage));
     }
 }

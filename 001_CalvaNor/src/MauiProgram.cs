@@ -86,10 +86,8 @@ public static class MauiProgram
             builder.Services.AddTransient<ViewModels.Account.AccountInfoViewModel>();
 #endif
 
-#if PENDING
             builder.Services.AddTransient<Views.Progress.ProgressPage>();
             builder.Services.AddTransient<ViewModels.Progress.ProgressViewModel>();
-#endif
 
             builder.Services.AddTransient<Views.MyPack.MyPackPage>();
             builder.Services.AddTransient<ViewModels.MyPack.MyPackViewModel>();
@@ -117,10 +115,8 @@ public static class MauiProgram
             builder.Services.AddTransient<ViewModels.TermsAndConditions.AccTermsAndConditionsViewModel>();
 #endif
 
-#if PENDING
             builder.Services.AddTransient<Views.TermsAndConditions.RewardsTermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.RewardsTermsConditionsViewModel>();
-#endif
 
 #if PENDING
             builder.Services.AddTransient<Views.DeleteAccount.DeleteAccountPage>();
@@ -165,10 +161,8 @@ public static class MauiProgram
             // This page is registered without its own view model, unlike the rest.
             builder.Services.AddTransient<Views.Recommendations.RecommendationsLoaderPage>();
             
-#if PENDING
             builder.Services.AddTransient<Views.ChangeOrderDate.ChangeOrderDatePage>();
             builder.Services.AddTransient<ViewModels.ChangeOrderDate.ChangeOrderDateViewModel>();
-#endif
             
 #if PENDING
             builder.Services.AddTransient<Views.BIllingShipping.BillingShippingPage>();

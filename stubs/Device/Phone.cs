@@ -175,6 +175,12 @@ public sealed class Phone : IDisposable
             Label l => (l.Text ?? string.Concat(l.FormattedText?.Spans.Select(s => s.Text) ?? [])) == text,
             _ => false
         }) ?? throw new InvalidOperationException("nothing shows " + text);
+        TapOn(target);
+    });
+
+    /// <summary>Taps the element as a finger would: the nearest button or tap gesture at or above it.</summary>
+    public static void TapOn(Element target)
+    {
         for (Element? e = target; e != null; e = e.Parent)
         {
             if (e is Button { Command: { } command } button)
@@ -182,15 +188,16 @@ public sealed class Phone : IDisposable
                 command.Execute(button.CommandParameter);
                 return;
             }
-            var tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-            if (tap?.Command != null)
+            if ((e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
             {
-                tap.Command.Execute(tap.CommandParameter);
+                // SendTapped runs the gesture's command and its Tapped handlers, as the platform does.
+                typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
+                    .Invoke(tap, [e, null]);
                 return;
             }
         }
-        throw new InvalidOperationException(text + " cannot be tapped");
-    });
+        throw new InvalidOperationException(target + " cannot be tapped");
+    }
 
     /// <summary>Types into the visible entry whose placeholder is the given one.</summary>
     public Task Type(string placeholder, string value) => Do(() =>
@@ -200,7 +207,7 @@ public sealed class Phone : IDisposable
         entry.Text = value;
     });
 
-    static Element? Find(Element root, Func<Element, bool> match)
+    public static Element? Find(Element root, Func<Element, bool> match)
     {
         if (root is VisualElement { IsVisible: false })
             return null;

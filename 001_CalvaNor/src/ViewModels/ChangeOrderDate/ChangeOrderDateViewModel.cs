@@ -61,7 +61,7 @@ namespace CalvaNor.ViewModels.ChangeOrderDate
             string URL = BaseUrl + "getstandingorder?c_id=" + customerId + "&apiversion=2";
             if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
             {
-                var response = await _ApiManager.GetApiAsync<StandingOrderModel>(URL, isTokenRequired: false);
+                var response = await _ApiManager.GetApiAsync<StandingOrderModel>(URL, false);
                 // An OK status with Success false returns quietly, so the calendar keeps its
                 // previous bounds.
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
@@ -168,9 +168,6 @@ namespace CalvaNor.ViewModels.ChangeOrderDate
                 IsBusy = true;
 
                 DateSelectedForChangeOrder = (DateTime)x;
-                // The stored date is shifted by the push days, so it is not the same date the user
-                // tapped.
-                DateSelectedForChangeOrder = DateSelectedForChangeOrder.AddDays(_ReorderPushDays);
             }
             catch (Exception ex)
             {

@@ -15,6 +15,7 @@ using Plugin.Maui.Calendar.Shared.Models;
 using CalvaNor.ApiManager;
 using CalvaNor.Models;
 using CalvaNor.Models.Progress;
+using CalvaNor.Views.TermsAndConditions;
 #nullable disable
 namespace CalvaNor.ViewModels.Progress;
 
@@ -198,7 +199,7 @@ public partial class ProgressViewModel : BaseViewModel
         try
         {
             var Id = Preferences.Default.Get("CustomerID", string.Empty);
-            var getMonthlyProgressUrl = Config.GetBaseUrl() + "GetMonthlyProgress?c_id=" + Id + "&year=2023";
+            var getMonthlyProgressUrl = Config.GetBaseUrl() + "GetMonthlyProgress?c_id=" + Id + "&year=" + DateTime.Today.Year;
             var responseFromApi = await _ApiManager.GetApiAsync<GetMonthlyProgressResponseModel>(getMonthlyProgressUrl, true);
             var result = responseFromApi;
             if (result.Success)

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Animations;
 using CalvaNor.ViewModels.TermsAndConditions;
 
 namespace CalvaNor.Views.TermsAndConditions;
