@@ -19,5 +19,14 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(Views.ShopAll.ShopAllPage), typeof(Views.ShopAll.ShopAllPage));
         Routing.RegisterRoute(nameof(Views.ChangeOrderDate.ChangeOrderDatePage), typeof(Views.ChangeOrderDate.ChangeOrderDatePage));
         Routing.RegisterRoute(nameof(Views.TermsAndConditions.RewardsTermsAndConditionsPage), typeof(Views.TermsAndConditions.RewardsTermsAndConditionsPage));
+        Routing.RegisterRoute(nameof(Views.Account.AccountPage), typeof(Views.Account.AccountPage));
+        Routing.RegisterRoute(nameof(Views.Account.AccountInfoPage), typeof(Views.Account.AccountInfoPage));
+        Routing.RegisterRoute(nameof(Views.ChangePassword.ChangePasswordPage), typeof(Views.ChangePassword.ChangePasswordPage));
+        Routing.RegisterRoute(nameof(Views.Credits.CreditsPage), typeof(Views.Credits.CreditsPage));
+        Routing.RegisterRoute(nameof(Views.DeleteAccount.DeleteAccountPage), typeof(Views.DeleteAccount.DeleteAccountPage));
+        Routing.RegisterRoute(nameof(Views.Support.SupportPage), typeof(Views.Support.SupportPage));
+        Routing.RegisterRoute(nameof(Views.Chat.ChatContainerPage), typeof(Views.Chat.ChatContainerPage));
+        Routing.RegisterRoute(nameof(Views.TermsAndConditions.AccTermsAndConditionsPage), typeof(Views.TermsAndConditions.AccTermsAndConditionsPage));
+        Routing.RegisterRoute(AppRoutes.BillingShippingPage, typeof(Views.BIllingShipping.BillingShippingPage));
     }
 }

@@ -76,15 +76,11 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.ForgotPassword.ForgotPasswordPage>();
             builder.Services.AddTransient<ViewModels.ForgotPassword.ForgotPasswordViewModel>();
 
-#if PENDING
             builder.Services.AddTransient<Views.Account.AccountPage>();
             builder.Services.AddTransient<ViewModels.Account.AccountViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.Account.AccountInfoPage>();
             builder.Services.AddTransient<ViewModels.Account.AccountInfoViewModel>();
-#endif
 
             builder.Services.AddTransient<Views.Progress.ProgressPage>();
             builder.Services.AddTransient<ViewModels.Progress.ProgressViewModel>();
@@ -95,38 +91,26 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.MyPack.ProductDisplayPage>();
             builder.Services.AddTransient<ViewModels.MyPack.ProductDisplayViewModel>();
 
-#if PENDING
             builder.Services.AddTransient<Views.Credits.CreditsPage>();
             builder.Services.AddTransient<ViewModels.Credits.CreditsViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.ChangePassword.ChangePasswordPage>();
             builder.Services.AddTransient<ViewModels.ChangePassword.ChangePasswordViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.Support.SupportPage>();
             builder.Services.AddTransient<ViewModels.Support.SupportViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.TermsAndConditions.AccTermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.AccTermsAndConditionsViewModel>();
-#endif
 
             builder.Services.AddTransient<Views.TermsAndConditions.RewardsTermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.RewardsTermsConditionsViewModel>();
 
-#if PENDING
             builder.Services.AddTransient<Views.DeleteAccount.DeleteAccountPage>();
             builder.Services.AddTransient<ViewModels.DeleteAccount.DeleteAccountViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.Chat.ChatContainerPage>();
             builder.Services.AddTransient<ViewModels.Chat.ChatContainerViewModel>();
-#endif
 
 #if PENDING
             builder.Services.AddTransient<Views.Explore.ExplorePage>();
@@ -164,10 +148,8 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.ChangeOrderDate.ChangeOrderDatePage>();
             builder.Services.AddTransient<ViewModels.ChangeOrderDate.ChangeOrderDateViewModel>();
             
-#if PENDING
             builder.Services.AddTransient<Views.BIllingShipping.BillingShippingPage>();
             builder.Services.AddTransient<ViewModels.BillingShipping.BillingShippingViewModel>();
-#endif
 
             builder.Services.AddTransient<Views.ShopAll.ShopAllPage>();
             builder.Services.AddTransient<ViewModels.ShopAll.ShopAllViewModel>();

@@ -1,18 +1,11 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using CalvaNor.Common;
 using CalvaNor.Models;
-using CalvaNor.Models.Cashfree;
-using CalvaNor.Models.DeliveryAddress;
 using CalvaNor.Models.Misc;
-using CalvaNor.Models.Orders;
-using CalvaNor.Models.Settings;
-using CalvaNor.ViewModels.ProductDetails;
 using System;
 using System.Collections.ObjectModel;
 using CalvaNor.Models.Countries;
 using CalvaNor.Models.State;
-using CalvaNor.Models.Payment;
 
 
 namespace CalvaNor.ViewModels.Checkout

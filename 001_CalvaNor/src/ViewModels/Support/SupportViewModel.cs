@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using CalvaNor.Utility.Interfaces;
 
 namespace CalvaNor.ViewModels.Support;
@@ -36,7 +37,7 @@ public partial class SupportViewModel : BaseViewModel
     async Task CustomerSupportTapped()
     {
         // Chat is pushed as a relative route so back returns to support.
-        await Shell.Current.GoToAsync($"{nameof(Views.Support.ChatContainerPage)}");
+        await Shell.Current.GoToAsync($"{nameof(Views.Chat.ChatContainerPage)}");
     }
 
     [RelayCommand]

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using CalvaNor.Utility.Interfaces;
 
 namespace CalvaNor.ViewModels.TermsAndConditions;

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging;
 using CalvaNor.Models;
-using CalvaNor.Resources.Localizations;
 using CalvaNor.ViewModels.BillingShipping;
 
 namespace CalvaNor.Views.BIllingShipping;

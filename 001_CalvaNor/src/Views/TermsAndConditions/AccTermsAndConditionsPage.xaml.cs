@@ -1,6 +1,4 @@
-using CalvaNor.Services.Interfaces;
 using CalvaNor.ViewModels.TermsAndConditions;
-using CalvaNor.WebService.Client;
 
 namespace CalvaNor.Views.TermsAndConditions;
 
