@@ -27,6 +27,8 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(Views.Support.SupportPage), typeof(Views.Support.SupportPage));
         Routing.RegisterRoute(nameof(Views.Chat.ChatContainerPage), typeof(Views.Chat.ChatContainerPage));
         Routing.RegisterRoute(nameof(Views.TermsAndConditions.AccTermsAndConditionsPage), typeof(Views.TermsAndConditions.AccTermsAndConditionsPage));
+        Routing.RegisterRoute(nameof(Views.ManageSubscription.ManageSubscriptionPage), typeof(Views.ManageSubscription.ManageSubscriptionPage));
+        Routing.RegisterRoute(nameof(Views.CancellationReasonPopUp.CancellationReasonPopUpPage), typeof(Views.CancellationReasonPopUp.CancellationReasonPopUpPage));
         Routing.RegisterRoute(AppRoutes.BillingShippingPage, typeof(Views.BIllingShipping.BillingShippingPage));
     }
 }

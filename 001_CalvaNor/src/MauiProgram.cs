@@ -122,10 +122,8 @@ public static class MauiProgram
             builder.Services.AddTransient<ViewModels.Explore.ExploreDetailViewModel>();
 #endif
 
-#if PENDING
             builder.Services.AddTransient<Views.ManageSubscription.ManageSubscriptionPage>();
             builder.Services.AddTransient<ViewModels.ManageSubscription.ManageSubscriptionViewModel>();
-#endif
 
             builder.Services.AddTransient<Views.TermsAndConditions.TermsAndConditionsPage>();
             builder.Services.AddTransient<ViewModels.TermsAndConditions.TermsAndConditionsViewModel>();
@@ -160,10 +158,8 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.Checkout.CreateAccountPage>();
             builder.Services.AddTransient<ViewModels.Checkout.CreateAccountViewModel>();
             
-#if PENDING
             builder.Services.AddTransient<Views.CancellationReasonPopUp.CancellationReasonPopUpPage>();
             builder.Services.AddTransient<ViewModels.CancellationReasonPopUp.CancellationPopUpViewModel>();
-#endif
 
             // Registrations after Build have no effect, so every service must be added above.
             return builder.Build();

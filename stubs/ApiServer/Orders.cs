@@ -55,21 +55,23 @@ static class Orders
             if (customer == null)
                 return Server.Refuse("Customer not found");
             var next = NextShip(customer);
-            var subtotal = Catalog.Money(Cart.Subtotal(store, customer));
+            var subtotal = Cart.Subtotal(store, customer);
+            var discount = Math.Round(subtotal * ((int?)customer["one_time_discount"] ?? 0) / 100, 2);
+            var address = customer["addresses"]?["shipping"];
             return Server.Ok(new
             {
                 products = Cart.Lines(customer).Select(l => Catalog.Pill(Catalog.Product(store, l.Key), (string?)l.Value!["protocol_id"], (int)l.Value["qty"]!)),
                 customer_care_timings = "Mon-Fri 9am-5pm ET",
                 autoship = (bool?)customer["autoship"] != false,
                 channel = (int?)customer["channel"] ?? 11,
-                subtotal,
-                discount_amount = "0.00",
-                total_amount = subtotal,
+                subtotal = Catalog.Money(subtotal),
+                discount_amount = Catalog.Money(discount),
+                total_amount = Catalog.Money(subtotal - discount),
                 firstname = (string?)customer["first_name"],
                 last_day_order_change = Iso(next.AddDays(-3)),
                 subscription_date = (string?)customer["subscription_date"],
-                country_code = "US",
-                state_code = "NY",
+                country_code = (string?)address?["countrycode"] ?? "US",
+                state_code = (string?)address?["s_id"] ?? "",
                 reorder_push_days = PushDays,
                 true_order_date = Iso(next),
                 allowed_next_shipdate_move = Iso(next.AddDays(PushDays))
@@ -142,6 +144,53 @@ static class Orders
                 concerns = Catalog.Concerns(store, customer),
                 protocols = remaining.Select(p => Catalog.Protocol(store, customer, p))
             });
+        });
+    }
+
+    public static void MapSubscription(this WebApplication app, Store store)
+    {
+        app.MapPost("/subscription", async (HttpRequest request) =>
+        {
+            var body = await Server.Body(request);
+            var customer = Subscriber(store, (string?)body["c_id"]);
+            if (customer == null)
+                return Server.Refuse("Customer not found");
+            bool on = (bool?)body["autoship"] == true;
+            customer["autoship"] = on;
+            // A reactivated order whose date has passed moves to a week from today, on a weekday.
+            var moveTo = DateTime.Today.AddDays(7);
+            while (moveTo.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday)
+                moveTo = moveTo.AddDays(1);
+            var next = on && NextShip(customer) <= DateTime.Today ? moveTo.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "";
+            var message = on ? "Your subscription has been reactivated." : "Your subscription has been cancelled.";
+            return Results.Json(new { success = true, Status = "Success", message, data = new { message, next_processed_date = next } });
+        });
+
+        app.MapGet("/autoshipcancellationreasons", () => Server.Ok(new { reasons = store.Seed["cancellation_reasons"] }));
+
+        app.MapPost("/cancellationreasons", async (HttpRequest request) =>
+        {
+            var body = await Server.Body(request);
+            var customer = store.Customer((string?)body["c_id"]);
+            var known = store.Seed["cancellation_reasons"]!.AsArray().Select(r => (string?)r!["reason_id"]).ToList();
+            var reasons = ((string?)body["reasons"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+            if (customer == null || reasons.Length == 0 || reasons.Any(r => !known.Contains(r)))
+                return Server.Refuse("Please choose a reason from the list.");
+            ((customer["feedback"] ??= new JsonArray()).AsArray()).Add(new JsonObject { ["reasons"] = (string?)body["reasons"], ["comments"] = (string?)body["comments"] });
+            return Results.Json(new { success = true, Status = "Success", message = "Thank you for your feedback." });
+        });
+
+        app.MapPost("/CancelSubscriptionOneTimeDiscount", async (HttpRequest request) =>
+        {
+            var body = await Server.Body(request);
+            var customer = Subscriber(store, (string?)body["c_id"]);
+            if (customer == null || (string?)body["coupon"] != "SUPERSAVE40APP")
+                return Server.Refuse("This offer is not available.");
+            if (customer["one_time_discount_used"] != null)
+                return Server.Refuse("This offer has already been used.");
+            customer["one_time_discount_used"] = true;
+            customer["one_time_discount"] = 40;
+            return Server.Ok(new { message = "40% off has been applied to your next order." });
         });
     }
 

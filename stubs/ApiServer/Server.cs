@@ -30,6 +30,7 @@ public static partial class Server
         app.MapCatalog(store);
         app.MapCart(store);
         app.MapOrders(store);
+        app.MapSubscription(store);
         app.MapProgress(store);
         return app;
     }

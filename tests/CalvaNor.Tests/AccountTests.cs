@@ -28,7 +28,7 @@ public class AccountTests : Harness
     public async Task Each_account_row_opens_its_page_or_the_browser()
     {
         var vm = await OpenAccount();
-        foreach (var (row, page) in new[] { ("AccountInfo", "AccountInfoPage"), ("MyPack", "MyPackPage"), ("ChangeOrderDate", "ChangeOrderDatePage"),
+        foreach (var (row, page) in new[] { ("AccountInfo", "AccountInfoPage"), ("MyPack", "MyPackPage"), ("ManageSubscription", "ManageSubscriptionPage"), ("ChangeOrderDate", "ChangeOrderDatePage"),
             ("Support", "SupportPage"), ("TermsandConditions", "AccTermsAndConditionsPage"), ("DeleteAccount", "DeleteAccountPage") })
         {
             await Row(vm, row);

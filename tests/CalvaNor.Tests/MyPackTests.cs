@@ -39,6 +39,8 @@ public class MyPackTests : Harness
         Assert.Contains("Ben your subscription is cancelled", await Phone.Screen());
         Assert.True(vm.ShowReactivateBtn);
         Assert.Equal(string.Empty, vm.OrderTrackingUrl);
+        await Phone.Tap("Reactivate Subscription");
+        await Phone.Until(() => Phone.Route == "//HomePage/MyPackPage/ManageSubscriptionPage");
     }
 
     [Fact]

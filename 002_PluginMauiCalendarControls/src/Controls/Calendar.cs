@@ -171,7 +171,8 @@ public class Calendar : ContentView
 
     void OnSelectedDateChanged(DateTime? date)
     {
-        if (date == null)
+        // An empty date bound from a view model (its default) selects nothing.
+        if (date == null || date.Value == default)
             return;
         if (date.Value.Year != ShownDate.Year || date.Value.Month != ShownDate.Month)
             ShowMonth(date.Value);

@@ -9,6 +9,8 @@ using CalvaNor.Models.MessagingCenterModel;
 using CalvaNor.Models.MyPack;
 using CalvaNor.Models.ManageSubscription;
 using CalvaNor.Models.AutoShip;
+using CalvaNor.Views.CancellationReasonPopUp;
+using CalvaNor.Views.MyPack;
 
 namespace CalvaNor.ViewModels.ManageSubscription;
 
@@ -608,6 +610,8 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
                 // The cancel request is not sent here. It runs later, when the reasons popup sends
                 // ReasonsAndCommentMessage, and it carries the chosen reasons. IsBusy is cleared
                 // as soon as the popup has been shown, not when the cancel finishes.
+                // A popup closed without submitting leaves the last registration in place.
+                WeakReferenceMessenger.Default.Unregister<ReasonsAndCommentMessage>(this);
                 WeakReferenceMessenger.Default.Register<ReasonsAndCommentMessage>(this, async (recipient, message) =>
                 {
                     await PerformCancelOrder(message.CancellationReasons, AutoShip);
@@ -925,4 +929,10 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
         }
     }
     #endregion
+
+    [RelayCommand]
+    private void CloseBottomSheet()
+    {
+        WeakReferenceMessenger.Default.Send(new CloseBottomSheetMessage());
+    }
 }
