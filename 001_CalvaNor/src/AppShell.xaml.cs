@@ -29,6 +29,7 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(Views.TermsAndConditions.AccTermsAndConditionsPage), typeof(Views.TermsAndConditions.AccTermsAndConditionsPage));
         Routing.RegisterRoute(nameof(Views.ManageSubscription.ManageSubscriptionPage), typeof(Views.ManageSubscription.ManageSubscriptionPage));
         Routing.RegisterRoute(nameof(Views.CancellationReasonPopUp.CancellationReasonPopUpPage), typeof(Views.CancellationReasonPopUp.CancellationReasonPopUpPage));
+        Routing.RegisterRoute(nameof(Views.Explore.ExploreDetailPage), typeof(Views.Explore.ExploreDetailPage));
         Routing.RegisterRoute(AppRoutes.BillingShippingPage, typeof(Views.BIllingShipping.BillingShippingPage));
     }
 }

@@ -112,15 +112,11 @@ public static class MauiProgram
             builder.Services.AddTransient<Views.Chat.ChatContainerPage>();
             builder.Services.AddTransient<ViewModels.Chat.ChatContainerViewModel>();
 
-#if PENDING
             builder.Services.AddTransient<Views.Explore.ExplorePage>();
             builder.Services.AddTransient<ViewModels.Explore.ExploreViewModel>();
-#endif
 
-#if PENDING
             builder.Services.AddTransient<Views.Explore.ExploreDetailPage>();
             builder.Services.AddTransient<ViewModels.Explore.ExploreDetailViewModel>();
-#endif
 
             builder.Services.AddTransient<Views.ManageSubscription.ManageSubscriptionPage>();
             builder.Services.AddTransient<ViewModels.ManageSubscription.ManageSubscriptionViewModel>();

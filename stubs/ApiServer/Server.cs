@@ -32,6 +32,7 @@ public static partial class Server
         app.MapOrders(store);
         app.MapSubscription(store);
         app.MapProgress(store);
+        app.MapVideos(store, app.Configuration["video-token"]);
         return app;
     }
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
-using FFImageLoading.Helpers;
 using CalvaNor.ApiManager;
 using CalvaNor.Models.Explore;
 using Newtonsoft.Json;
@@ -14,7 +12,6 @@ using CalvaNor.Models;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using FFImageLoading.Maui;
 using Microsoft.Maui.ApplicationModel;
 
 namespace CalvaNor.ViewModels.Explore
@@ -102,6 +99,11 @@ namespace CalvaNor.ViewModels.Explore
         /// Query string of the last page of video results, taken from the paging links.
         /// </summary>
         string finalPageUrl = string.Empty;
+
+        [ObservableProperty]
+        bool showActivityIndicator;
+
+        int videoPage = 1;
 
 
         public ExploreViewModel(IApiManager apiManager)
@@ -200,6 +202,12 @@ namespace CalvaNor.ViewModels.Explore
                         url = url + Constants.VimeoGetVideosForFolder + folderId + Constants.VimeoGetAllVideos;
                     }
 
+                    // A first page starts the list again, so coming back to the tab does not repeat it.
+                    if (pageNo == null)
+                    {
+                        videoPage = 1;
+                        VideosList.Clear();
+                    }
                     var videoResponse = await _ApiManager.GetApiAsync<VideosModel>(url, true);
                     if (videoResponse != null)
                     {
@@ -241,6 +249,17 @@ namespace CalvaNor.ViewModels.Explore
         /// Switches to the articles tab, clears the search text, and resets to View All. That reset
         /// reloads the data for the now-visible tab, because FilterItemTapped reads ShowVideoView.
         /// </summary>
+        /// <summary>Adds the next page of the whole library; finalPageUrl holds "?page=last".</summary>
+        [RelayCommand]
+        async Task LoadMoreVideoData()
+        {
+            if (ShowActivityIndicator || ShowClearFilter || !int.TryParse(finalPageUrl.Replace("?page=", ""), out int lastPage) || videoPage >= lastPage)
+                return;
+            ShowActivityIndicator = true;
+            await GetVideos(null, "?page=" + ++videoPage);
+            ShowActivityIndicator = false;
+        }
+
         [RelayCommand]
         void ShowArticles()
         {
@@ -500,7 +519,7 @@ namespace CalvaNor.ViewModels.Explore
         }
 
         [RelayCommand]
-        private void VideoSearchCommand(object obj)
+        private void VideoSearch(object obj)
         {
             try
             {

@@ -395,4 +395,52 @@ public partial class ExplorePage : global::Microsoft.Maui.Controls.ContentPage
             return value;
         throw new KeyNotFoundException($"No static resource found for key \"{key}\".");
     }
+
+    private ExplorePage @this;
+    private BottomSheet Sheet;
+
+    static TapGestureRecognizer Tap(ExplorePage root, string command)
+    {
+        var tap = new TapGestureRecognizer();
+        tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext." + command, source: root));
+        tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+        return tap;
+    }
+
+    static View Card(ExplorePage root, string command, string image, string title, string detail)
+    {
+        var picture = new Image { HeightRequest = 80, WidthRequest = 80, Aspect = Aspect.AspectFill };
+        picture.SetBinding(Image.SourceProperty, image);
+        var name = new Label { Style = (Style)root.FindStaticResource("SemiBoldFont"), FontSize = 14 };
+        name.SetBinding(Label.TextProperty, title);
+        var more = new Label { Style = (Style)root.FindStaticResource("RegularFontOrange"), FontSize = 12 };
+        more.SetBinding(Label.TextProperty, detail);
+        var card = new Frame
+        {
+            HasShadow = false,
+            Margin = new Thickness(0, 0, 0, 10),
+            Padding = new Thickness(10),
+            Content = new HorizontalStackLayout { Spacing = 10, Children = { picture, new StackLayout { Children = { name, more } } } },
+        };
+        card.GestureRecognizers.Add(Tap(root, command));
+        return card;
+    }
+
+    /// <summary>An article row: its image, title and reading time; a tap opens it.</summary>
+    sealed class dp
+    {
+        public ExplorePage root;
+        public object[] parentValues;
+
+        public object LoadDataTemplate() => Card(root, "ArticleTappedCommand", "ImageUrl", "Title", "MinuteRead");
+    }
+
+    /// <summary>A video row: its picture, name and length in seconds; a tap opens it.</summary>
+    sealed class dq
+    {
+        public ExplorePage root;
+        public object[] parentValues;
+
+        public object LoadDataTemplate() => Card(root, "VideoTappedCommand", "Pictures.BaseLink", "Name", "Duration");
+    }
 }

@@ -5,9 +5,22 @@ using CalvaNor.ViewModels.Explore;
 
 namespace CalvaNor.Views.Explore;
 
+[QueryProperty(nameof(List), "list")]
 public partial class ExplorePage : ContentPage
 {
     readonly ExploreViewModel _ExploreViewModel;
+
+    /// <summary>The list to show, "Articles" or "Videos", as Home's "View All" asks.</summary>
+    public string List
+    {
+        set
+        {
+            if (value == "Videos")
+                _ExploreViewModel.ShowVideosCommand.Execute(null);
+            else
+                _ExploreViewModel.ShowArticlesCommand.Execute(null);
+        }
+    }
     public ExplorePage()
 	{
         InitializeComponent();
