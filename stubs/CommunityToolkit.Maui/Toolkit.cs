@@ -55,7 +55,7 @@ namespace CommunityToolkit.Maui.Behaviors
 
         protected virtual void OnTriggerHandled(object? sender = null, object? eventArgs = null)
         {
-            var parameter = CommandParameter ?? EventArgsConverter?.Convert(eventArgs, typeof(object), null, null);
+            var parameter = CommandParameter ?? EventArgsConverter?.Convert(eventArgs, typeof(object), null, null!);
             if (Command?.CanExecute(parameter) == true)
                 Command.Execute(parameter);
         }
@@ -66,7 +66,7 @@ namespace CommunityToolkit.Maui.Behaviors
     {
         protected override void OnTriggerHandled(object? sender = null, object? eventArgs = null)
         {
-            var parameter = CommandParameter ?? EventArgsConverter?.Convert(eventArgs, typeof(object), null, null) ?? eventArgs;
+            var parameter = CommandParameter ?? EventArgsConverter?.Convert(eventArgs, typeof(object), null, null!) ?? eventArgs;
             if (parameter is not TType)
                 parameter = default(TType);
             if (Command?.CanExecute(parameter) == true)

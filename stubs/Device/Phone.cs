@@ -154,7 +154,7 @@ public sealed class Phone : IDisposable
                     texts.Add(button.Text);
                     break;
                 case InputView input when !string.IsNullOrEmpty(input.Text):
-                    texts.Add(input.Text);
+                    texts.Add(input is Entry { IsPassword: true } ? new string('•', input.Text.Length) : input.Text);
                     break;
             }
             foreach (var child in ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>())
