@@ -202,15 +202,16 @@ namespace CalvaNor.ViewModels.Explore
                         url = url + Constants.VimeoGetVideosForFolder + folderId + Constants.VimeoGetAllVideos;
                     }
 
-                    // A first page starts the list again, so coming back to the tab does not repeat it.
-                    if (pageNo == null)
-                    {
-                        videoPage = 1;
-                        VideosList.Clear();
-                    }
                     var videoResponse = await _ApiManager.GetApiAsync<VideosModel>(url, true);
                     if (videoResponse != null)
                     {
+                        // A first page starts the list again, so coming back to the tab, or a
+                        // second load still under way, does not repeat it.
+                        if (pageNo == null)
+                        {
+                            videoPage = 1;
+                            VideosList.Clear();
+                        }
                         // Appends rather than replaces, so callers clear VideosList first. Each
                         // filter case does that before it calls GetVideos.
                         foreach(var data in videoResponse.VideoData)
