@@ -80,7 +80,7 @@ public class SubscriptionTests : Harness
         await Phone.Tap("Cancel my subscription");
         await Phone.Tap("Something else");
         await Phone.Tap("Cancel subscription");
-        await Phone.Until(() => Phone.Route.EndsWith("/CancellationReasonPopUpPage") && Shows("Too expensive"));
+        await Phone.Until(() => Phone.Route.EndsWith("/CancellationReasonPopUpPage") && Shows("Too expensive") && !vm.IsBusy);
         await Go("..");
         await Phone.Do(() => vm.ShowCallToCancelOrOptionsCommand.ExecuteAsync(null));
         await Phone.Until(() => Phone.Route.EndsWith("/CancellationReasonPopUpPage") && Shows("Too expensive"));
