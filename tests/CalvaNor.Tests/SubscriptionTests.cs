@@ -108,7 +108,7 @@ public class SubscriptionTests : Harness
     {
         var vm = await Open("C1001");
         await Phone.Tap("Reactivate subscription");
-        await Phone.Until(() => vm.ShowAfterReactivationView);
+        await Phone.Until(() => vm.ShowAfterReactivationView && !vm.IsBusy);
         Assert.True((bool)Customer("C1001")["autoship"]!);
         await Phone.Tap("View my order");
         await Phone.Until(() => Phone.Route.EndsWith("/ManageSubscriptionPage/MyPackPage"));
