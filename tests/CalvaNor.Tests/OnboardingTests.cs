@@ -153,8 +153,9 @@ public class OnboardingTests : Harness
     }
 
     [Fact]
-    public async Task A_pregnancy_answer_shows_the_popup_and_a_forbidden_one_signs_out()
+    public async Task A_new_person_after_a_channel_switch_starts_in_the_default_flow_and_pregnancy_or_forbidden_answers_stop_it()
     {
+        (Config.AssessmentApiEndpoint, Config.AssessmentChannelId, Config.StartingQuestionId) = ("advisorChannel2", 2, 119000);
         var vm = await StartAssessment("erin@example.com");
         await Radio(vm, "60500C");
         await Check(vm, "61200A");
