@@ -27,7 +27,7 @@ static class Home
             var customer = store.Customer(c_id);
             return customer == null
                 ? Server.Refuse("Customer not found")
-                : Results.Json(new { success = true, articles = ForConcerns(store, customer, "articles").Select(a => Article(store, a)) });
+                : Results.Json(new { success = true, articles = ForConcerns(store, customer, "articles").Select(Article) });
         });
 
         app.MapGet("/getTipOfWeak", (string? c_id) =>
@@ -82,7 +82,7 @@ static class Home
         health_concern = (string?)video["concern"]
     };
 
-    public static object Article(Store store, JsonObject article) => new
+    public static object Article(JsonObject article) => new
     {
         article_id = (string?)article["id"],
         title = (string?)article["title"],

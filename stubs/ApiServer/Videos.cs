@@ -17,7 +17,7 @@ static class Videos
             success = true,
             articles = store.Seed["articles"]!.AsArray().Select(a => a!.AsObject())
                 .Where(a => concern == null || string.Equals((string?)a["concern"], concern, StringComparison.OrdinalIgnoreCase))
-                .Select(a => Home.Article(store, a))
+                .Select(Home.Article)
         }));
 
         var videos = app.MapGroup("/video").AddEndpointFilter(async (context, next) =>
