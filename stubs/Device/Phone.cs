@@ -3,6 +3,7 @@
 // handler with a MauiContext, answers alerts as a person would tap them, and prints what the app
 // shows and opens. The start program and the tests both use it.
 using Microsoft.Maui.Controls.Internals;
+using System.Runtime.CompilerServices;
 using Microsoft.Maui.Handlers;
 
 namespace CalvaNor.Device;
@@ -133,87 +134,165 @@ public sealed class Phone : IDisposable
         }
     }
 
-    /// <summary>The texts a person sees on the element: labels, spans, buttons and entries that are visible.</summary>
-    public static List<string> Texts(Element root)
+    /// <summary>
+    /// The visible elements under the root, in the order a person reads them. List rows, which only a
+    /// screen's renderer builds, are built here from the list's template and items.
+    /// </summary>
+    public static IEnumerable<Element> Visible(Element root)
     {
-        var texts = new List<string>();
-        void Walk(Element e)
+        if (root is VisualElement { IsVisible: false })
+            yield break;
+        yield return root;
+        var children = root switch
         {
-            if (e is VisualElement { IsVisible: false })
-                return;
-            switch (e)
-            {
-                case Label { FormattedText: { } formatted }:
-                    texts.Add(string.Concat(formatted.Spans.Select(s => s.Text)));
-                    break;
-                case Label label when !string.IsNullOrEmpty(label.Text):
-                    texts.Add(label.Text);
-                    break;
-                case Button button when !string.IsNullOrEmpty(button.Text):
-                    texts.Add(button.Text);
-                    break;
-                case InputView input when !string.IsNullOrEmpty(input.Text):
-                    texts.Add(input is Entry { IsPassword: true } ? new string('•', input.Text.Length) : input.Text);
-                    break;
-            }
-            foreach (var child in ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>())
-                Walk(child);
-        }
-        Walk(root);
-        return texts;
+            ListView list => ((ITemplatedItemsView<Cell>)list).TemplatedItems.OfType<ViewCell>().Select(c => c.View).OfType<Element>(),
+            ItemsView list => Rows(list),
+            _ => ((IVisualTreeElement)root).GetVisualChildren().OfType<Element>(),
+        };
+        foreach (var child in children.ToList())
+            foreach (var e in Visible(child))
+                yield return e;
     }
 
-    public Task<List<string>> Screen() => Read(() => Texts(CurrentPage));
+    static readonly ConditionalWeakTable<ItemsView, List<(object Item, View View)>> rows = new();
 
-    /// <summary>Taps the visible element showing the text: a button, or a view with a tap gesture.</summary>
+    /// <summary>A CollectionView's rows: one view for each item, kept while the item is in the list.</summary>
+    static IEnumerable<Element> Rows(ItemsView list)
+    {
+        var built = rows.GetOrCreateValue(list);
+        var items = list.ItemsSource?.Cast<object>().ToList() ?? [];
+        foreach (var gone in built.Where(r => !items.Contains(r.Item)))
+            list.RemoveLogicalChild(gone.View);
+        var now = items.Select(item => (Item: item, View: built.FirstOrDefault(r => Equals(r.Item, item)).View ?? Row(list, item))).ToList();
+        built.Clear();
+        built.AddRange(now);
+        return now.Select(r => r.View);
+    }
+
+    static View Row(ItemsView list, object item)
+    {
+        var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+        var view = (View)template.CreateContent();
+        view.BindingContext = item;
+        list.AddLogicalChild(view);
+        return view;
+    }
+
+    /// <summary>What a person sees of the element: its text, a tappable image's file name in brackets, a picker's choice, a web view's address.</summary>
+    static string? Text(Element e) => e switch
+    {
+        Label { FormattedText: { } formatted } => string.Concat(formatted.Spans.Select(s => s.Text)),
+        Label label => label.Text,
+        Button button => button.Text,
+        InputView { Text: { Length: > 0 } text } input => input is Entry { IsPassword: true } ? new string('•', text.Length) : text,
+        Picker picker => picker.SelectedIndex < 0 ? picker.Title : picker.Title + ": " + picker.Items[picker.SelectedIndex],
+        DatePicker date => date.Date?.ToString(date.Format),
+        WebView { Source: UrlWebViewSource source } => "web: " + source.Url,
+        Image or ImageButton when ImageName(((IImageSourcePart)e).Source) is { Length: > 0 } name && TapAction(e) != null => "[" + name + "]",
+        _ => null,
+    };
+
+    static string ImageName(IImageSource? source) => Path.GetFileNameWithoutExtension(source switch
+    {
+        FileImageSource file => file.File,
+        UriImageSource uri => uri.Uri?.AbsolutePath,
+        _ => null,
+    }) ?? "";
+
+    /// <summary>The texts a person sees on the element: labels, spans, buttons, entries, pickers, tappable images and web views that are visible.</summary>
+    public static List<string> Texts(Element root) => Visible(root).Select(Text).Where(t => !string.IsNullOrEmpty(t)).ToList()!;
+
+    /// <summary>The tab bar's sections, where the page shows one.</summary>
+    IEnumerable<ShellSection> Tabs => Shell.CurrentItem is TabBar bar && Shell.GetTabBarIsVisible(CurrentPage) ? bar.Items : [];
+
+    /// <summary>What the screen shows: the page's texts, then the tab bar's tabs as "tab: TITLE".</summary>
+    public Task<List<string>> Screen() => Read(() => Texts(CurrentPage).Concat(Tabs.Select(t => "tab: " + t.Title)).ToList());
+
+    /// <summary>
+    /// Taps the visible element that can be tapped and shows the text (`[name]` for an image), or the
+    /// tab; with " #N" after the text, the Nth of them.
+    /// </summary>
     public Task Tap(string text) => Do(() =>
     {
-        var target = Find(CurrentPage, e => e switch
-        {
-            Button b => b.Text == text,
-            Label l => (l.Text ?? string.Concat(l.FormattedText?.Spans.Select(s => s.Text) ?? [])) == text,
-            _ => false
-        }) ?? throw new InvalidOperationException("nothing shows " + text);
-        TapOn(target);
+        var (shown, n) = Nth(text);
+        var target = Visible(CurrentPage).Where(e => Text(e) == shown && TapAction(e) != null).Skip(n - 1).FirstOrDefault();
+        if (target != null)
+            TapOn(target);
+        else
+            Shell.CurrentItem.CurrentItem = Tabs.FirstOrDefault(t => "tab: " + t.Title == shown)
+                ?? throw new InvalidOperationException("nothing that can be tapped shows " + text);
     });
 
+    static (string Text, int N) Nth(string text) =>
+        text.LastIndexOf(" #") is var at and > 0 && int.TryParse(text[(at + 2)..], out var n) ? (text[..at], n) : (text, 1);
+
     /// <summary>Taps the element as a finger would: the nearest button or tap gesture at or above it.</summary>
-    public static void TapOn(Element target)
+    public static void TapOn(Element target) => (TapAction(target) ?? throw new InvalidOperationException(target + " cannot be tapped"))();
+
+    static Action? TapAction(Element target)
     {
         for (Element? e = target; e != null; e = e.Parent)
         {
-            if (e is Button { Command: { } command } button)
-            {
-                command.Execute(button.CommandParameter);
-                return;
-            }
+            // SendClicked and SendTapped run the command and the handlers, as the platform does.
+            if (e is IButtonController button and (Button { Command: not null } or ImageButton))
+                return button.SendClicked;
             if ((e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
-            {
-                // SendTapped runs the gesture's command and its Tapped handlers, as the platform does.
-                typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
+                return () => typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
                     .Invoke(tap, [e, null]);
-                return;
-            }
         }
-        throw new InvalidOperationException(target + " cannot be tapped");
+        return null;
     }
 
-    /// <summary>Types into the visible entry whose placeholder is the given one.</summary>
-    public Task Type(string placeholder, string value) => Do(() =>
+    /// <summary>
+    /// The visible element of the type named by its placeholder or title, or, where that is empty, by
+    /// the text shown just before it. Elements whose name is null are passed over.
+    /// </summary>
+    T Named<T>(string name, Func<T, string?> own) where T : Element
     {
-        var entry = (InputView?)Find(CurrentPage, e => e is InputView i && i.Placeholder == placeholder)
-            ?? throw new InvalidOperationException("no field " + placeholder);
+        string? before = null;
+        foreach (var e in Visible(CurrentPage))
+        {
+            if (e is T field && own(field) is { } mine && (mine == "" ? before : mine) == name)
+                return field;
+            before = Text(e) ?? before;
+        }
+        throw new InvalidOperationException("no field " + name);
+    }
+
+    /// <summary>Types into the visible field named by its placeholder (or the text before it), which takes the focus.</summary>
+    public Task Type(string name, string value) => Do(() =>
+    {
+        var entry = Named<InputView>(name, i => i.Placeholder ?? "");
+        ((IView)entry).IsFocused = true;
         entry.Text = value;
     });
 
-    public static Element? Find(Element root, Func<Element, bool> match)
+    /// <summary>Moves on from the field, which loses the focus.</summary>
+    public Task Leave(string name) => Do(() =>
     {
-        if (root is VisualElement { IsVisible: false })
-            return null;
-        if (match(root))
-            return root;
-        return ((IVisualTreeElement)root).GetVisualChildren().OfType<Element>().Select(c => Find(c, match)).FirstOrDefault(f => f != null);
-    }
+        IView entry = Named<InputView>(name, i => i.Placeholder ?? "");
+        entry.IsFocused = true;
+        entry.IsFocused = false;
+    });
+
+    /// <summary>Chooses an item of the picker with the title, or a date (as yyyy-MM-dd) of the date picker after the text.</summary>
+    public Task Pick(string name, string item) => Do(() =>
+    {
+        var picker = Named<View>(name, v => v is Picker p ? p.Title : v is DatePicker ? "" : null);
+        if (picker is DatePicker date)
+            date.Date = DateTime.ParseExact(item, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+        else if (picker is Picker list)
+            list.SelectedIndex = list.Items.IndexOf(item) is var i and >= 0 ? i : throw new InvalidOperationException(name + " has no " + item);
+    });
+
+    /// <summary>Scrolls the visible lists to their end, where they ask for more items.</summary>
+    public Task Scroll() => Do(() =>
+    {
+        foreach (var list in Visible(CurrentPage).OfType<ItemsView>().Where(l => l.RemainingItemsThreshold >= 0).ToList())
+            list.SendRemainingItemsThresholdReached();
+    });
+
+    public static Element? Find(Element root, Func<Element, bool> match) => Visible(root).FirstOrDefault(match);
 
     public void Dispose()
     {

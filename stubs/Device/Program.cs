@@ -2,7 +2,8 @@
 //   --api URL          the API server, ending with "/"
 //   --video URL        the video service
 //   --video-token T    the video service's token
-// Then reads a person's actions, one a line: tap TEXT | type PLACEHOLDER=VALUE | go ROUTE | show | wait SECONDS | quit
+// Then reads a person's actions, one a line: tap TEXT [#N] | type FIELD=VALUE | leave FIELD | pick PICKER=ITEM
+// | answer yes|no | scroll | go ROUTE | wait SECONDS | quit
 using CalvaNor.Device;
 
 var settings = new Dictionary<string, string>();
@@ -32,6 +33,10 @@ while (Console.ReadLine() is { } line)
         {
             case "tap": await phone.Tap(rest); break;
             case "type": await phone.Type(rest[..rest.IndexOf('=')], rest[(rest.IndexOf('=') + 1)..]); break;
+            case "leave": await phone.Leave(rest); break;
+            case "pick": await phone.Pick(rest[..rest.IndexOf('=')], rest[(rest.IndexOf('=') + 1)..]); break;
+            case "answer": phone.Answers.Enqueue(rest == "yes"); break;
+            case "scroll": await phone.Scroll(); break;
             case "go": await phone.Do(() => phone.Shell.GoToAsync(rest)); break;
             case "wait": await Task.Delay(TimeSpan.FromSeconds(double.Parse(rest))); break;
             case "quit": return 0;
