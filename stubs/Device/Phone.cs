@@ -178,14 +178,14 @@ public sealed class Phone : IDisposable
         return view;
     }
 
-    /// <summary>What a person sees of the element: its text, a tappable image's file name in brackets, a picker's choice, a web view's address.</summary>
+    /// <summary>What a person sees of the element: its text, a tappable image's file name in brackets, a picker's choice and items, a web view's address.</summary>
     static string? Text(Element e) => e switch
     {
         Label { FormattedText: { } formatted } => string.Concat(formatted.Spans.Select(s => s.Text)),
         Label label => label.Text,
         Button button => button.Text,
         InputView { Text: { Length: > 0 } text } input => input is Entry { IsPassword: true } ? new string('•', text.Length) : text,
-        Picker picker => picker.SelectedIndex < 0 ? picker.Title : picker.Title + ": " + picker.Items[picker.SelectedIndex],
+        Picker picker => picker.Title + (picker.SelectedIndex < 0 ? "" : ": " + picker.Items[picker.SelectedIndex]) + (picker.Items.Count > 0 ? " (" + string.Join(", ", picker.Items) + ")" : ""),
         DatePicker date => date.Date?.ToString(date.Format),
         WebView { Source: UrlWebViewSource source } => "web: " + source.Url,
         Image or ImageButton when ImageName(((IImageSourcePart)e).Source) is { Length: > 0 } name && TapAction(e) != null => "[" + name + "]",

@@ -12,9 +12,9 @@ namespace CalvaNor.Tests;
 
 public class AccountTests : Harness
 {
-    async Task<AccountViewModel> OpenAccount()
+    async Task<AccountViewModel> OpenAccount(string email = "ana@example.com", string password = "Secret#123")
     {
-        await SignIn();
+        await SignIn(email, password);
         await Phone.Until(() => Phone.Route.EndsWith("/TermsAndConditionsPage"));
         await Go("//HomePage");
         await Phone.Do(() => Vm<HomeViewModel>().OpenAccountTappedCommand.ExecuteAsync(null));
@@ -107,18 +107,26 @@ public class AccountTests : Harness
     [Fact]
     public async Task Billing_and_shipping_show_the_address_places_and_card()
     {
-        await Row(await OpenAccount(), "AccountInfo");
-        await Phone.Until(() => Phone.Route.EndsWith("/AccountInfoPage"));
-        var info = await Phone.Read(Vm<AccountInfoViewModel>);
+        async Task<AccountInfoViewModel> OpenInfo(string email, string password)
+        {
+            await Row(await OpenAccount(email, password), "AccountInfo");
+            await Phone.Until(() => Phone.Route.EndsWith("/AccountInfoPage"));
+            return await Phone.Read(Vm<AccountInfoViewModel>);
+        }
+        var info = await OpenInfo("dan@example.com", "Secret#789");
         await Phone.Do(() => info.ShippingAddressTappedCommand.ExecuteAsync(null));
         await Phone.Until(() => Phone.Route.EndsWith("/BillingShippingPage"));
         var vm = await Phone.Read(Vm<BillingShippingViewModel>);
-        await Phone.Until(() => vm.SelectedState?.StateName == "New York" && vm.ContactUsUrl != null);
-        Assert.Contains("12 Main St", await Phone.Screen());
-        Assert.Equal(["United States", "Canada"], vm.CountriesItemSource.Select(c => c.CountryName));
-        Assert.DoesNotContain("XXXX1111", await Phone.Screen());
+        await Phone.Until(() => vm.SelectedState?.StateName == "Ontario" && vm.ContactUsUrl != null);
+        var screen = await Phone.Screen();
+        Assert.Contains("5 King St", screen);
+        Assert.Contains("Country: Canada (United States, Canada)", screen);
+        Assert.DoesNotContain("XXXX1111", screen);
+        await Phone.Pick("Country", "United States");
+        await Phone.Until(() => Shows("State (California, New York, Texas)"));
+        Assert.Null(vm.SelectedState);
 
-        await Go("..");
+        info = await OpenInfo("ana@example.com", "Secret#123");
         await Phone.Do(() => info.PaymentMethodTappedCommand.ExecuteAsync(null));
         await Phone.Until(() => Phone.Route.EndsWith("/BillingShippingPage"));
         vm = await Phone.Read(Vm<BillingShippingViewModel>);

@@ -98,6 +98,11 @@ public class MyPackTests : Harness
         await Phone.Do(() => vm.FilterItemTappedCommand.Execute(vm.GetAllCatagoryList[2]));
         Assert.Equal(["Vitamin B12", "Iron Complex", "CoQ10"], vm.AllSupplementsList.Select(s => s.ProductName));
         Assert.Equal("Energy", vm.CatagoryName);
+        await Phone.Do(() => vm.ProductImageTappedCommand.ExecuteAsync(vm.AllSupplementsList[0]));
+        await Phone.Until(() => Phone.Route.EndsWith("/ProductDisplayPage"));
+        await Go("..");
+        await Task.Delay(500);
+        Assert.Equal(["Vitamin B12", "Iron Complex", "CoQ10"], vm.AllSupplementsList.Select(s => s.ProductName));
         await Phone.Do(() => vm.FilterItemTappedCommand.Execute(vm.GetAllCatagoryList[1]));
         Assert.Contains("Stress", await Phone.Screen());
 

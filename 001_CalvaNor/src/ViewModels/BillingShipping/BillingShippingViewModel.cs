@@ -76,7 +76,7 @@ namespace CalvaNor.ViewModels.BillingShipping
                 if (response.Success)
                 {
                     Address = response.Data;
-                    SelectState();
+                    SelectCountry();
                 }
             }
             catch (Exception)
@@ -92,13 +92,7 @@ namespace CalvaNor.ViewModels.BillingShipping
                 if (countries.Success)
                 {
                     CountriesItemSource = new ObservableCollection<Country>(countries.Data.Countries);
-                    SelectedCountryName = CountriesItemSource.FirstOrDefault();
-                    var states = await _ApiManager.GetApiAsync<StatesResponseModel>(Config.GetBaseUrl() + "getstates?countrycode=" + SelectedCountryName?.CountryCode);
-                    if (states.Success)
-                    {
-                        StatesItemSource = new ObservableCollection<State>(states.Data.States);
-                        SelectState();
-                    }
+                    SelectCountry();
                 }
             }
             catch (Exception)
@@ -106,10 +100,35 @@ namespace CalvaNor.ViewModels.BillingShipping
             }
         }
 
-        /// <summary>Picks the address's state once both the address and the states have loaded.</summary>
-        private void SelectState()
+        /// <summary>Picks the address's country by its code once both the address and the countries have loaded.</summary>
+        private void SelectCountry()
         {
-            SelectedState = StatesItemSource?.FirstOrDefault(s => s.StateId == Address?.Sid) ?? SelectedState;
+            if (Address != null && CountriesItemSource != null)
+                SelectedCountryName = CountriesItemSource.FirstOrDefault(c => c.CountryCode == Address.CountryCode);
+        }
+
+        /// <summary>A country picked, by the address or by the person, loads its states.</summary>
+        partial void OnSelectedCountryNameChanged(Country value)
+        {
+            if (value != null)
+                _ = GetStatesData(value);
+        }
+
+        /// <summary>Loads the country's states and picks the address's state among them, if it is one.</summary>
+        private async Task GetStatesData(Country country)
+        {
+            try
+            {
+                var states = await _ApiManager.GetApiAsync<StatesResponseModel>(Config.GetBaseUrl() + "getstates?countrycode=" + country.CountryCode);
+                if (states.Success && country == SelectedCountryName)
+                {
+                    StatesItemSource = new ObservableCollection<State>(states.Data.States);
+                    SelectedState = StatesItemSource.FirstOrDefault(s => s.StateId == Address?.Sid);
+                }
+            }
+            catch (Exception)
+            {
+            }
         }
 
         public async Task GetContactInfo()

@@ -246,10 +246,6 @@ namespace CalvaNor.ViewModels.Explore
         }
 
 
-        /// <summary>
-        /// Switches to the articles tab, clears the search text, and resets to View All. That reset
-        /// reloads the data for the now-visible tab, because FilterItemTapped reads ShowVideoView.
-        /// </summary>
         /// <summary>Adds the next page of the whole library; finalPageUrl holds "?page=last".</summary>
         [RelayCommand]
         async Task LoadMoreVideoData()
@@ -261,6 +257,10 @@ namespace CalvaNor.ViewModels.Explore
             ShowActivityIndicator = false;
         }
 
+        /// <summary>
+        /// Switches to the articles tab, clears the search text, and resets to View All. That reset
+        /// reloads the data for the now-visible tab, because FilterItemTapped reads ShowVideoView.
+        /// </summary>
         [RelayCommand]
         void ShowArticles()
         {

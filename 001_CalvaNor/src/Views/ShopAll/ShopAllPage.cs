@@ -59,10 +59,18 @@ public partial class ShopAllPage : ContentPage
         }
     }
 
-    /// <summary>Loads the categories, the remaining recommendations and then the whole shop.</summary>
+    private bool loaded;
+
+    /// <summary>
+    /// On the first appearance, loads the categories, the remaining recommendations and then the
+    /// whole shop; coming back from a product keeps the category picked.
+    /// </summary>
     protected override async void OnAppearing()
     {
         base.OnAppearing();
+        if (loaded)
+            return;
+        loaded = true;
         await _ShopAllViewModel.ExecuteShowCategoriesPopup();
         await _ShopAllViewModel.GetRemainingRecommendations();
         await _ShopAllViewModel.GetAllSupplements();

@@ -23,8 +23,6 @@ namespace CalvaNor.Views.ViewComponents.BottomSheetControl
 
         public Color SheetBgColor { get => (Color)GetValue(SheetBgColorProperty); set => SetValue(SheetBgColorProperty, value); }
 
-        public bool IsOpen { get; private set; }
-
         public BottomSheet()
         {
             var dim = new BoxView { Color = new Color(0, 0, 0, 0.5f) };
@@ -39,7 +37,6 @@ namespace CalvaNor.Views.ViewComponents.BottomSheetControl
 
         async Task Slide(bool open)
         {
-            IsOpen = open;
             double y = open ? 0 : SheetHeight;
             // Without a handler (no screen) there is nothing to animate.
             if (panel.Handler == null)
