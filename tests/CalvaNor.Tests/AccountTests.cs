@@ -4,7 +4,6 @@ using CalvaNor.ViewModels.ChangePassword;
 using CalvaNor.ViewModels.Chat;
 using CalvaNor.ViewModels.Credits;
 using CalvaNor.ViewModels.DeleteAccount;
-using CalvaNor.ViewModels.Home;
 using CalvaNor.ViewModels.Support;
 using CalvaNor.ViewModels.TermsAndConditions;
 
@@ -17,7 +16,8 @@ public class AccountTests : Harness
         await SignIn(email, password);
         await Phone.Until(() => Phone.Route.EndsWith("/TermsAndConditionsPage"));
         await Go("//HomePage");
-        await Phone.Do(() => Vm<HomeViewModel>().OpenAccountTappedCommand.ExecuteAsync(null));
+        await Phone.Until(() => Shows("[hamburger_menu_icon]"));
+        await Phone.Tap("[hamburger_menu_icon]");
         await Phone.Until(() => Phone.Route == "//HomePage/AccountPage");
         return await Phone.Read(Vm<AccountViewModel>);
     }
@@ -52,11 +52,12 @@ public class AccountTests : Harness
         Assert.Contains("ana@example.com", screen);
 
         Phone.Answers.Enqueue(false);
-        await Phone.Do(() => vm.SignOutTappedCommand.ExecuteAsync(null));
+        await Phone.Tap("Sign Out");
+        await Phone.Until(() => Phone.Alerts.Count == 1 && !vm.SignOutTappedCommand.IsRunning);
         Assert.Equal("Are you sure you want to signout?", Phone.Alerts[^1].Message);
         Assert.Equal(("C1000", "//HomePage/AccountPage/AccountInfoPage"), (await PrefText("CustomerID"), Phone.Route));
         Phone.Answers.Enqueue(true);
-        await Phone.Do(() => vm.SignOutTappedCommand.ExecuteAsync(null));
+        await Phone.Tap("Sign Out");
         await Phone.Until(() => Phone.Route == "//LoginPage");
         Assert.Null(await PrefText("CustomerID"));
         Assert.Null(await PrefText("Email"));

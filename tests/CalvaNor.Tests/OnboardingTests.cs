@@ -100,9 +100,16 @@ public class OnboardingTests : Harness
 
     AnswerOption Option(AssessmentViewModel vm, string id) => vm.AnswersOptions.First(o => o.AnswerId == id);
 
-    Task Radio(AssessmentViewModel vm, string id) => Phone.Do(() => vm.RadioClickedCommand.ExecuteAsync(Option(vm, id)));
+    /// <summary>Taps what the screen shows and waits for the command the tap runs.</summary>
+    async Task TapAndWait(string text, CommunityToolkit.Mvvm.Input.IAsyncRelayCommand command)
+    {
+        await Phone.Tap(text);
+        await Phone.Until(() => !command.IsRunning);
+    }
 
-    Task Check(AssessmentViewModel vm, string id) => Phone.Do(() => vm.CheckBoxClickedCommand.ExecuteAsync(Option(vm, id)));
+    async Task Radio(AssessmentViewModel vm, string id) => await TapAndWait(await Phone.Read(() => Option(vm, id).AnswerLabel), vm.RadioClickedCommand);
+
+    async Task Check(AssessmentViewModel vm, string id) => await TapAndWait(await Phone.Read(() => Option(vm, id).AnswerLabel), vm.CheckBoxClickedCommand);
 
     async Task<AssessmentViewModel> StartAssessment(string email)
     {
@@ -127,14 +134,14 @@ public class OnboardingTests : Harness
             await Check(vm, id);
         Assert.Equal("assessment_checkbox_unchecked", Option(vm, "61200D").CheckBoxImage);
         Assert.True(vm.EnableNextButton);
-        await Phone.Do(() => vm.NextCommand.ExecuteAsync(null));
+        await TapAndWait("Next", vm.NextCommand);
         Assert.Equal(61500, await Phone.Read(() => vm.QuestionId));
         Assert.Equal(["61200A", "61200B", "61200C"], customer["answers"]!["61200"]!.AsArray().Select(a => (string)a!["question_answer_id"]!));
 
-        await Phone.Do(() => vm.ClickAssessmentBackCommand.ExecuteAsync(null));
+        await TapAndWait("[arrow_light_blue_back]", vm.ClickAssessmentBackCommand);
         Assert.Equal(61200, await Phone.Read(() => vm.QuestionId));
         Assert.Equal(["61200A", "61200B", "61200C"], vm.AnswersOptions.Where(o => o.AnswerChecked).Select(o => o.AnswerId));
-        await Phone.Do(() => vm.ClickAssessmentBackCommand.ExecuteAsync(null));
+        await TapAndWait("[arrow_light_blue_back]", vm.ClickAssessmentBackCommand);
         Assert.True(await Phone.Read(() => vm.QuestionId == 60500 && Option(vm, "60500C").AnswerChecked));
 
         await Radio(vm, "60500B");
@@ -145,7 +152,7 @@ public class OnboardingTests : Harness
         await Check(vm, "119100z");
         Assert.Equal(61200, await Phone.Read(() => vm.QuestionId));
         await Check(vm, "61200B");
-        await Phone.Do(() => vm.NextCommand.ExecuteAsync(null));
+        await TapAndWait("Next", vm.NextCommand);
         await Radio(vm, "61500B");
         await Radio(vm, "62000B");
         await Phone.Until(() => Phone.Route.EndsWith("/MedicationsAssessmentPage"));
@@ -159,7 +166,7 @@ public class OnboardingTests : Harness
         var vm = await StartAssessment("erin@example.com");
         await Radio(vm, "60500C");
         await Check(vm, "61200A");
-        await Phone.Do(() => vm.NextCommand.ExecuteAsync(null));
+        await TapAndWait("Next", vm.NextCommand);
         Assert.Equal(61500, await Phone.Read(() => vm.QuestionId));
         var posts = Store.Requests.Count(r => r == "advisoranswersnew");
         await Radio(vm, "61500A");
@@ -189,13 +196,13 @@ public class OnboardingTests : Harness
 
         await Phone.Type("e.g. Metformin", "met");
         Assert.Equal(["Metformin", "Metoprolol"], await Phone.Read(() => vm.MedicationsList.Select(m => m.MedicationName).ToList()));
-        await Phone.Do(() => vm.CheckBoxClickedCommand.Execute(vm.MedicationsList[0]));
+        await Phone.Tap("Metformin");
         Assert.Equal(["Metformin"], await Phone.Read(() => vm.SelectedMedications.Select(m => m.MedicationName).ToList()));
         Assert.True(vm.EnableNextButton);
         Assert.Equal(10, vm.MedicationsList.Count);
         await Phone.Type("e.g. Metformin", "xyz");
         Assert.Contains("Sorry, we couldn't find that medication.", await Phone.Screen());
-        await Phone.Do(() => vm.RemoveSelectedMedicineCommand.Execute(vm.SelectedMedications[0]));
+        await Phone.Tap("[close]");
         Assert.Empty(vm.SelectedMedications);
 
         await Phone.Do(() => vm.CheckBoxClickedCommand.Execute(vm.MedicationsList[1]));

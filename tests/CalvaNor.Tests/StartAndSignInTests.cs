@@ -36,18 +36,21 @@ public class StartAndSignInTests : Harness
     {
         await Go("//LoginPage");
         var vm = await Phone.Read(Vm<LoginViewModel>);
-        await Phone.Do(() => vm.EmailUnfocussedCommand.Execute(""));
+        await Phone.Leave("Email");
         Assert.Contains("Please enter your email address", await Phone.Screen());
-        await Phone.Do(() => vm.EmailUnfocussedCommand.Execute("ana@"));
+        await Phone.Type("Email", "ana@");
+        await Phone.Leave("Email");
         Assert.Equal(("Please enter a valid email address", Colors.Red), await Phone.Read(() => (vm.EmailErrorMsg, vm.EmailBorderColor)));
-        await Phone.Do(() => vm.EmailUnfocussedCommand.Execute("ana@example.com"));
+        await Phone.Type("Email", "ana@example.com");
+        await Phone.Leave("Email");
         Assert.False(await Phone.Read(() => vm.ShowEmailError));
-        await Phone.Do(() => vm.PasswordUnfocussedCommand.Execute(" "));
+        await Phone.Type("Password", " ");
+        await Phone.Leave("Password");
         Assert.Contains("Please enter your password", await Phone.Screen());
 
-        await Phone.Do(() => vm.PassVisibilityToggleCommand.Execute(null));
+        await Phone.Tap("[closed_eye]");
         Assert.Equal((false, "open_eye"), await Phone.Read(() => (vm.PasswordMasking, vm.PassVisibilityIcon)));
-        await Phone.Do(() => vm.PassVisibilityToggleCommand.Execute(null));
+        await Phone.Tap("[open_eye]");
         Assert.True(await Phone.Read(() => vm.PasswordMasking));
     }
 
