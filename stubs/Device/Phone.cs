@@ -2,8 +2,8 @@
 // It builds the app through MauiProgram, opens its window, gives the window and its pages a
 // handler with a MauiContext, answers alerts as a person would tap them, and prints what the app
 // shows and opens. The start program and the tests both use it.
-using Microsoft.Maui.Controls.Internals;
 using System.Runtime.CompilerServices;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Handlers;
 
 namespace CalvaNor.Device;
