@@ -44,13 +44,21 @@ public class ExploreTests : Harness
     }
 
     [Fact]
-    public async Task Videos_load_with_the_token_by_folder_search_page_and_open()
+    public async Task Videos_load_with_the_token_by_folder_keep_it_after_a_detail_search_page_and_open()
     {
         var vm = await OpenExplore();
         await Phone.Tap("Videos");
         await Phone.Until(() => vm.ShowVideoView && vm.VideosList.Count == 3);
         await Phone.Do(() => vm.FilterItemTappedCommand.ExecuteAsync("Energy"));
         Assert.Equal(["Morning energy routine", "Iron and fatigue"], vm.VideosList.Select(v => v.Name));
+        await Phone.Tap("Iron and fatigue");
+        await Detail();
+        await Phone.Tap("[back]");
+        await Phone.Until(() => Phone.Route == "//ExplorePage");
+        await Task.Delay(500);
+        var screen = await Phone.Screen();
+        Assert.Contains("Energy", screen);
+        Assert.DoesNotContain("Breathing for stress", screen);
         await Phone.Do(() => vm.ClearFilterCommand.ExecuteAsync(null));
         await Phone.Type("Search", "breath");
         Assert.Equal(["Breathing for stress"], vm.VideosList.Select(v => v.Name));
@@ -64,8 +72,6 @@ public class ExploreTests : Harness
         await Phone.Do(() => vm.VideoTappedCommand.ExecuteAsync(vm.VideosList[6]));
         var detail = await Detail();
         Assert.Equal(("Biotin for hair", "https://player.calvanor.example/video/2007"), (detail.CustomHeaderText, Address(detail)));
-        await Go("..");
-        await Phone.Until(() => Phone.Route == "//ExplorePage" && vm.VideosList.Count == 3);
     }
 
     [Fact]

@@ -157,6 +157,15 @@ public class OnboardingTests : Harness
         await Radio(vm, "62000B");
         await Phone.Until(() => Phone.Route.EndsWith("/MedicationsAssessmentPage"));
         Assert.Equal([60500, 119000, 119100, 61200, 61500, 62000], customer["path"]!.AsArray().Select(p => (int)p!));
+
+        await Phone.Tap("[arrow_light_blue_back]");
+        await Phone.Until(() => Phone.Route.EndsWith("/AssessmentPage"));
+        while (await Phone.Read(() => Phone.Route.EndsWith("/AssessmentPage")))
+            await TapAndWait("[arrow_light_blue_back]", vm.ClickAssessmentBackCommand);
+        await Phone.Tap("Next");
+        await Phone.Until(() => Shows("Continue Previous Assessment"));
+        await Phone.Tap("Continue Previous Assessment");
+        await Phone.Until(() => Phone.Route.EndsWith("/AssessmentPage") && Shows("Yes") && Shows("No"));
     }
 
     [Fact]

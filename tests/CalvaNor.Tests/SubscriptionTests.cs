@@ -96,6 +96,7 @@ public class SubscriptionTests : Harness
         await Phone.Tap("Submit");
         await Phone.Until(() => Phone.Route == "//HomePage/AccountPage/ManageSubscriptionPage" && vm.ShowReactivateView);
         var dan = Customer("C1003");
+        await Phone.Until(() => dan["feedback"] != null);
         Assert.False((bool)dan["autoship"]!);
         Assert.Equal(("2,8", "Moving abroad"), ((string?)dan["feedback"]![0]!["reasons"], (string?)dan["feedback"]![0]!["comments"]));
 

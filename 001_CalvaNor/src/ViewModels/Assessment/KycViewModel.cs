@@ -230,6 +230,8 @@ namespace CalvaNor.ViewModels.Assessment
 
         private async Task SubmitKycDetails(bool GoToAssessmentPage)
         {
+            // A new or resumed assessment loads its first question, whatever back move came before.
+            Config.CanNavigateBack = false;
             try
             {
                 // Fixed question ids, each paired with an equal answer id. 1020 carries the gender

@@ -205,8 +205,8 @@ namespace CalvaNor.ViewModels.Explore
                     var videoResponse = await _ApiManager.GetApiAsync<VideosModel>(url, true);
                     if (videoResponse != null)
                     {
-                        // A first page starts the list again, so coming back to the tab, or a
-                        // second load still under way, does not repeat it.
+                        // A first page starts the list again, so a reload, or a second load
+                        // still under way, does not repeat it.
                         if (pageNo == null)
                         {
                             videoPage = 1;

@@ -50,11 +50,19 @@ public partial class ExplorePage : ContentPage
         });
     }
 
+    private bool loaded;
 
+    /// <summary>
+    /// Loads both lists on the first appearance only; coming back from a detail keeps the chosen
+    /// concern or search and its list.
+    /// </summary>
     protected override async void OnAppearing()
     {
         base.OnAppearing();
         Sheet.IsVisible = false;
+        if (loaded)
+            return;
+        loaded = true;
         Task task1 = _ExploreViewModel.GetExploreArticles();
         // Only the articles task is awaited below; videos load alongside.
         _ExploreViewModel.GetVideos();
