@@ -230,7 +230,7 @@ namespace CalvaNor.ViewModels.Assessment
 
         private async Task SubmitKycDetails(bool GoToAssessmentPage)
         {
-            // A new or resumed assessment loads its first question, whatever back move came before.
+            // A new or resumed assessment loads its question, whatever back move came before.
             Config.CanNavigateBack = false;
             try
             {
