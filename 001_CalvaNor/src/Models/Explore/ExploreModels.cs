@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 
 namespace CalvaNor.Models.Explore
 {
-    /// <summary>Articles of the explore tab, all or those of one health concern.</summary>
+    /// <summary>Articles: on the explore tab all or those of one health concern, on home the customer's.</summary>
     public class ArticlesModel : BaseModel
     {
         [JsonProperty(PropertyName = "articles")]

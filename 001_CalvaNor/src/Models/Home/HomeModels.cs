@@ -58,33 +58,6 @@ namespace CalvaNor.Models.Home
         public string TipMessage { get; set; }
     }
 
-    public class ArticlesModel : BaseModel
-    {
-        [JsonProperty(PropertyName = "articles")]
-        public List<Article> Articles { get; set; }
-    }
-
-    public class Article
-    {
-        [JsonProperty(PropertyName = "article_id")]
-        public string ArticleId { get; set; }
-
-        [JsonProperty(PropertyName = "title")]
-        public string Title { get; set; }
-
-        [JsonProperty(PropertyName = "article_url")]
-        public string ArticleUrl { get; set; }
-
-        [JsonProperty(PropertyName = "image_url")]
-        public string ImageUrl { get; set; }
-
-        [JsonProperty(PropertyName = "minute_read")]
-        public string MinuteRead { get; set; }
-
-        [JsonProperty(PropertyName = "health_concern")]
-        public string HealthConcern { get; set; }
-    }
-
     /// <summary>The video of the day.</summary>
     public class DailyDoseVideoModel : BaseModel
     {

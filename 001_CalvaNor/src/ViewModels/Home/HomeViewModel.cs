@@ -5,6 +5,8 @@ using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 using CalvaNor.ApiManager;
 using CalvaNor.Models.Home;
+using Article = CalvaNor.Models.Explore.Article;
+using ArticlesModel = CalvaNor.Models.Explore.ArticlesModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
