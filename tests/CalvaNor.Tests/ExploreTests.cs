@@ -72,6 +72,7 @@ public class ExploreTests : Harness
         await Phone.Do(() => vm.VideoTappedCommand.ExecuteAsync(vm.VideosList[6]));
         var detail = await Detail();
         Assert.Equal(("Biotin for hair", "https://player.calvanor.example/video/2007"), (detail.CustomHeaderText, Address(detail)));
+        Assert.Null(Phone.App.Services.GetRequiredService<CalvaNor.Utility.Interfaces.IHttpHandler>().HttpClient.DefaultRequestHeaders.Authorization);
     }
 
     [Fact]

@@ -79,6 +79,14 @@ public class MyPackTests : Harness
         await Phone.Until(() => Shows("Your next order total is $32.00"));
         Assert.Contains("Biotin added to your pack.", await Phone.Screen());
         Assert.Equal(1, (int)Customer("C1000")["cart"]!["P500"]!["qty"]!);
+
+        await Go("..");
+        await Server.StopAsync();
+        await Phone.Do(() => shop.ProductImageTappedCommand.ExecuteAsync(shop.AllSupplementsList.First(s => s.UniqueId == "P100")));
+        await Phone.Until(() => Phone.Route.EndsWith("/ProductDisplayPage") && Phone.Alerts.Count == 1);
+        await Phone.Tap("Add to my next order");
+        await Phone.Until(() => Phone.Alerts.Count == 2);
+        Assert.All(Phone.Alerts, a => Assert.StartsWith("We are temporarily having issues", a.Message));
     }
 
     [Fact]
@@ -112,6 +120,8 @@ public class MyPackTests : Harness
         await Phone.Type("Search", "zzz");
         Assert.Contains("No results found", await Phone.Screen());
         await Phone.Type("Search", "");
+        Assert.DoesNotContain("No results found", await Phone.Screen());
+        Assert.Contains("Biotin", await Phone.Screen());
 
         var biotin = vm.AllSupplementsList.First(s => s.UniqueId == "P500");
         Assert.Equal("Add", biotin.ProductStatus);

@@ -33,6 +33,11 @@ public class OnboardingTests : Harness
         await Phone.Do(() => vm.ForgotPasswordCommand.ExecuteAsync(null));
         Assert.Equal("Please enter a valid email address", Phone.Alerts[^1].Message);
         Assert.Equal(calls, Store.Requests.Count);
+
+        await Server.StopAsync();
+        await Phone.Type("Email", "ana@example.com");
+        await Phone.Tap("Send email");
+        await Phone.Until(() => Phone.Alerts[^1].Message.StartsWith("We are temporarily having issues"));
     }
 
     async Task<KycViewModel> OpenSignUp()
@@ -96,6 +101,27 @@ public class OnboardingTests : Harness
         var assessment = await Phone.Read(Vm<AssessmentViewModel>);
         await Phone.Until(() => assessment.QuestionId == 61200);
         Assert.Equal("C1002", await PrefText("CustomerID"));
+    }
+
+    [Fact]
+    public async Task A_sign_up_that_cannot_reach_the_server_says_so_and_goes_no_further()
+    {
+        var vm = await SignUpTo("cara@example.com");
+        await Phone.Until(() => vm.ShowWhyWeAsk);
+        await Server.StopAsync();
+        await Phone.Tap("Continue Previous Assessment");
+        await Phone.Until(() => Phone.Alerts.Count > 0);
+        Assert.StartsWith("We are temporarily having issues", Phone.Alerts[^1].Message);
+        Assert.Equal("//LoginPage/KycPage", Phone.Route);
+    }
+
+    [Fact]
+    public async Task The_assessment_opens_without_saved_sign_up_data()
+    {
+        await Phone.Do(() => Preferences.Default.Set("CustomerID", "C1000"));
+        await Go("AssessmentPage");
+        var vm = await Phone.Read(Vm<AssessmentViewModel>);
+        await Phone.Until(() => vm.QuestionId != 0);
     }
 
     AnswerOption Option(AssessmentViewModel vm, string id) => vm.AnswersOptions.First(o => o.AnswerId == id);

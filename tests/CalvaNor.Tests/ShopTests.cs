@@ -19,9 +19,12 @@ public class ShopTests : Harness
     public async Task Recommendations_show_the_pack_and_its_prices_and_protocols_come_and_go()
     {
         await Recommended();
-        var vm = await OpenRecommendations();
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new("de-DE");
+        RecommendationsViewModel vm;
+        try { vm = await OpenRecommendations(); }
+        finally { System.Globalization.CultureInfo.DefaultThreadCurrentCulture = null; }
         Assert.Equal(["Energy", "Stress"], vm.RecommendedProducts.Select(p => p.ProtocolName));
-        Assert.Equal(("46.00", "4.60", "$41.40", "$1.48/Day", true), (vm.SubTotal, vm.DiscountAmt, vm.Total, vm.PerDayPrice, vm.IsDiscountAvaliable));
+        Assert.Equal(("46.00", "4.60", "$41.40", "$1,48/Day", true), (vm.SubTotal, vm.DiscountAmt, vm.Total, vm.PerDayPrice, vm.IsDiscountAvaliable));
         Assert.Contains("Ana, your personalized plan", await Phone.Screen());
 
         var stress = vm.RecommendedProducts[1];
@@ -36,6 +39,16 @@ public class ShopTests : Harness
         Assert.Equal("Stress is not in your cart", vm.SuccessMessage);
         await Phone.Do(() => vm.AddProtocolTappedCommand.ExecuteAsync(vm.RecommendedProducts[1]));
         Assert.Equal("46.00", vm.SubTotal);
+    }
+
+    [Fact]
+    public async Task Recommendations_say_so_when_the_server_cannot_be_reached()
+    {
+        await Recommended();
+        await Server.StopAsync();
+        await Go("RecommendationsPage");
+        await Phone.Until(() => Phone.Alerts.Count == 2);
+        Assert.All(Phone.Alerts, a => Assert.StartsWith("We are temporarily having issues", a.Message));
     }
 
     [Fact]
@@ -93,6 +106,19 @@ public class ShopTests : Harness
         });
         await Go("CreateAccountPage");
         var vm = await Phone.Read(Vm<CreateAccountViewModel>);
+        var calls = Store.Requests.Count;
+        await Phone.Type("password", "abcdefgh");
+        await Phone.Type("re-enter password", "abcdefgh");
+        await Phone.Tap("Create Account");
+        await Phone.Type("password", "Abcdef1!");
+        await Phone.Type("re-enter password", "Abcdef1!");
+        await Phone.Type("password", "Abcdef1!x");
+        await Phone.Tap("Create Account");
+        await Phone.Type("password", "Abcdef1!");
+        await Phone.Type("re-enter password", "");
+        await Phone.Tap("Create Account");
+        Assert.Equal(calls, Store.Requests.Count);
+
         await Phone.Type("password", "abc");
         Assert.Equal(("password_checkmark_grey", "password_checkmark_grey"), (vm.UpperLowerImg, vm.CharactersImg));
         await Phone.Type("password", "Abcdef1!");

@@ -47,14 +47,15 @@ namespace CalvaNor.ApiManager
                 if (Connectivity.Current.NetworkAccess != NetworkAccess.Internet)
                     return objectToReturn;
 
-                //remove any previously added headers
-                httpClient.HttpClient.DefaultRequestHeaders.Clear();
+                // The headers belong to this request alone, so no other call, running now or
+                // later, sends or loses them.
+                var request = new HttpRequestMessage(HttpMethod.Get, url);
 
                 //apply vimeo headers if needs be
                 if (applyVimeoHeaders)
-                    httpClient.HttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Constants.ULY9GF4M7IWZB6X);
+                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", Constants.ULY9GF4M7IWZB6X);
 
-                var response = await httpClient.GetAsync(url);
+                var response = await httpClient.HttpClient.SendAsync(request);
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -99,8 +100,6 @@ namespace CalvaNor.ApiManager
                 var json = JsonConvert.SerializeObject(requestObject);
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-                // Does not clear default headers, so any Authorization left by an earlier GET call
-                // is sent with this POST.
                 var response = await httpClient.PostAsync(url, content);
                 if (response.IsSuccessStatusCode)
                 {

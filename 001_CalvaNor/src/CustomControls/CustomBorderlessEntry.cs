@@ -21,7 +21,7 @@ namespace CalvaNor.CustomControls
 
     public class CustomBorderlessEntryHandler : EntryHandler
     {
-        public static PropertyMapper<CustomBorderlessEntry, CustomBorderlessEntryHandler> PropertyMapper = new(ViewMapper)
+        public static PropertyMapper<CustomBorderlessEntry, CustomBorderlessEntryHandler> PropertyMapper = new(EntryHandler.Mapper)
         {
             [nameof(CustomBorderlessEntry.Placeholder)] = MapPlaceholder,
             [nameof(CustomBorderlessEntry.Text)] = MapText,
@@ -56,10 +56,10 @@ namespace CalvaNor.CustomControls
 
         protected override void DisconnectHandler(AppCompatEditText platformView)
         {
-            // Disposes the native view before base teardown; it must not be touched after
-            // disconnecting.
-            platformView.Dispose();
+            // Base teardown runs first, then the native view is disposed; it must not be touched
+            // after disconnecting.
             base.DisconnectHandler(platformView);
+            platformView.Dispose();
         }
 
 #endif
@@ -72,8 +72,8 @@ namespace CalvaNor.CustomControls
         }
 
         /// <summary>
-        /// Keeps the cursor where it was when the text is replaced; SetSelection throws if the old
-        /// position is past the end of shorter new text.
+        /// Keeps the cursor where it was when the text is replaced, or at the end of shorter new
+        /// text.
         /// </summary>
         public static void MapText(CustomBorderlessEntryHandler handler, CustomBorderlessEntry entry)
         {
@@ -81,7 +81,7 @@ namespace CalvaNor.CustomControls
             var editText = handler.PlatformView;
             int cursorPosition = editText.SelectionStart;
             handler.PlatformView.Text = entry.Text;
-            editText.SetSelection(cursorPosition);
+            editText.SetSelection(System.Math.Min(cursorPosition, editText.Length()));
 #endif
         }
     }

@@ -14,12 +14,11 @@ namespace CalvaNor.CustomControls
     }
 
     /// <summary>
-    /// Uses only ViewMapper, so picker properties outside it, such as the title or items, are not
-    /// in this mapper.
+    /// Chains the picker mapper, so the title, items and selection are mapped as on any picker.
     /// </summary>
     public class CustomBorderlessPickerHandler : PickerHandler
     {
-        public static PropertyMapper<CustomBorderlessPicker, CustomBorderlessPickerHandler> PropertyMapper = new(ViewMapper);
+        public static PropertyMapper<CustomBorderlessPicker, CustomBorderlessPickerHandler> PropertyMapper = new(PickerHandler.Mapper);
 
         public CustomBorderlessPickerHandler() : base(PropertyMapper)
         {

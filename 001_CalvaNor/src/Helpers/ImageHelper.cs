@@ -144,7 +144,7 @@ namespace CalvaNor.Helpers
         public const string HomeMedsIcon = "home_meds_icon";
 
         public const string ArrowRight = "arrow_right";
-        public const string ArrowLeft = "arrow_right";
+        public const string ArrowLeft = "arrow_left";
         public const string Messages = "messages";
         public const string CustomerSupport = "lifebuoy";
         public const string Faq = "message_question";

@@ -74,14 +74,15 @@ namespace CalvaNor.Models.Recommendations
         }
 
         /// <summary>
-        /// This event is separate from the collection's own PropertyChanged, so bindings that
-        /// listen through INotifyPropertyChanged do not receive StateIcon changes raised here.
+        /// Raised beside the collection's own PropertyChanged, which bindings listen to through
+        /// INotifyPropertyChanged.
         /// </summary>
         public event PropertyChangedEventHandler PropertyChanged1;
 
         protected virtual void OnPropertyChanged(string propertyName)
         {
             PropertyChanged1?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            base.OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -40,8 +40,8 @@ namespace CalvaNor.ViewModels.Account
         [RelayCommand]
         private async Task AccountToggle(object x)
         {
-            // The loader turns off only when the switch completes; after an exception, or when the
-            // busy check returns early, it stays on.
+            // The loader turns off when the switch completes or fails; when the busy check returns
+            // early, the switch under way turns it off.
             ShowLoader = true;
             try
             {
@@ -99,6 +99,7 @@ namespace CalvaNor.ViewModels.Account
             catch (Exception ex)
             {
                 Console.WriteLine("Exception in ExecuteAccountToggle:: " + ex.Message);
+                ShowLoader = false;
             }
             // Reset after the catch so a failed navigation does not leave the menu locked.
             IsBusy = false;

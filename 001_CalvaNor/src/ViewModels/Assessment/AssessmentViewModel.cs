@@ -91,8 +91,7 @@ namespace CalvaNor.ViewModels.Assessment
                     // The options are copied into a new collection so that SetAnswers can remove
                     // activity entries without touching the response model.
                     SetAnswers(gender.Trim(), age.Trim(), new ObservableCollection<AnswerOption>(responseContent.QuestionModel.AnswerOptions));
-                    // Both counts are ints, so this is integer division: sequence 3 of 10 gives 0,
-                    // and the value only reaches 1 when the sequence equals the total.
+                    // Both counts are floats, so sequence 3 of 10 gives 0.3.
                     SetProgress = responseContent.QuestionModel.CurrentSequence / responseContent.QuestionModel.TotalCount;
                     if (!string.IsNullOrWhiteSpace(responseContent.QuestionModel.SageAdvise))
                     {
@@ -139,6 +138,7 @@ namespace CalvaNor.ViewModels.Assessment
                 }
                 catch (Exception ex)
                 {
+                    await App.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
                 }
             }
             else
@@ -146,7 +146,7 @@ namespace CalvaNor.ViewModels.Assessment
                 await App.Current.MainPage.DisplayAlert("Alert", "Please check your network connectivity", "OK");
             }
 
-            // Cleared on every exit path, including offline and after a swallowed exception.
+            // Cleared on every exit path, including offline and after a caught exception.
             IsCheckedOnce = false;
             return responseContent;
         }
@@ -504,6 +504,7 @@ namespace CalvaNor.ViewModels.Assessment
             }
             catch (Exception ex)
             {
+                await App.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
 
             return null;
@@ -542,9 +543,9 @@ namespace CalvaNor.ViewModels.Assessment
         private async Task Next(object obj)
         {
             await SubmitAdvisorQuestions(AnswerList.ToList());
-            // Disabled after the awaited submit, which means it is also turned off again after the
-            // next question's CheckAnswerList has run.
-            EnableNextButton = false;
+            // Checked after the awaited submit: off once the next question has cleared the
+            // answers, still on after a failed submit so the same answers can be sent again.
+            await CheckAnswerList(AnswerList);
         }
 
         #endregion

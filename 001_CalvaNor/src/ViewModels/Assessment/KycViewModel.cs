@@ -228,7 +228,7 @@ namespace CalvaNor.ViewModels.Assessment
             }
         }
 
-        private async Task SubmitKycDetails(bool GoToAssessmentPage)
+        private async Task<bool> SubmitKycDetails(bool GoToAssessmentPage)
         {
             // A new or resumed assessment loads its question, whatever back move came before.
             Config.CanNavigateBack = false;
@@ -265,7 +265,7 @@ namespace CalvaNor.ViewModels.Assessment
                     Dob = this.BirthDate.ToString("yyyyMMdd"),
                     Email = this.CustomerEmail,
                     SendOffer = false,
-                    Age = DateTime.Now.Year - this.BirthDate.Year,
+                    Age = DateTime.Now.Year - this.BirthDate.Year - (DateTime.Today < this.BirthDate.AddYears(DateTime.Now.Year - this.BirthDate.Year) ? 1 : 0),
                     Dataset = datasetList
                 };
 
@@ -288,6 +288,7 @@ namespace CalvaNor.ViewModels.Assessment
                     {
                         await Shell.Current.GoToAsync("AssessmentPage");
                     }
+                    return true;
                 }
                 else
                 {
@@ -296,8 +297,9 @@ namespace CalvaNor.ViewModels.Assessment
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
-            
+            return false;
         }
 
         [RelayCommand]
@@ -308,10 +310,10 @@ namespace CalvaNor.ViewModels.Assessment
                 string clickedButtonText = (string)x;
                 if (clickedButtonText.Equals("See Recommendations"))
                 {
-                    // SubmitKycDetails catches its own exceptions, so this navigation runs whether
-                    // or not signup succeeded.
-                    await SubmitKycDetails(false);
-                    await Shell.Current.GoToAsync("RecommendationsPage");
+                    // SubmitKycDetails catches its own exceptions and tells whether signup
+                    // succeeded; only then does this navigation run.
+                    if (await SubmitKycDetails(false))
+                        await Shell.Current.GoToAsync("RecommendationsPage");
                 }
                 else if (clickedButtonText.Equals("Retake Assessment"))
                 {
@@ -319,7 +321,8 @@ namespace CalvaNor.ViewModels.Assessment
                 }
                 else if (clickedButtonText.Equals("Continue Previous Assessment"))
                 {
-                    await SubmitKycDetails(false);
+                    if (!await SubmitKycDetails(false))
+                        return;
                     // Set before navigating so the assessment page starts at the question the
                     // server reported. If the server sent no MaxQuestionId, this is the last value
                     // kept, or 0.
@@ -405,8 +408,9 @@ namespace CalvaNor.ViewModels.Assessment
                 {
                     // Not awaited, so the name is trimmed while the alert is still showing.
                     Application.Current.MainPage.DisplayAlert("", "Please enter english characters only.", "OK");
-                    // Only the last character is dropped, for example "Ann3" becomes "Ann".
-                    CustomerName = v.NewTextValue.Remove(v.NewTextValue.Length - 1);
+                    // Only the characters that are not letters are dropped, for example "An3n"
+                    // becomes "Ann".
+                    CustomerName = Regex.Replace(v.NewTextValue, "[^a-zA-Z]", "");
                 }
                 EnableNextButton = true;
             }

@@ -83,9 +83,9 @@ namespace CalvaNor.ViewModels.ChangeOrderDate
             try
             {
                 _ReorderPushDays = standingOrder.Data.ReOrderPushDays;
-                // Parsed with the device culture; if it fails, the catch swallows it before any
+                // Parsed the same on every device; if it fails, the catch swallows it before any
                 // date is set.
-                var trueOrderDate = Convert.ToDateTime(standingOrder.Data.TrueOrderDate);
+                var trueOrderDate = Convert.ToDateTime(standingOrder.Data.TrueOrderDate, System.Globalization.CultureInfo.InvariantCulture);
                 SelectedDateForCalendar = standingOrder.Data.TrueOrderDate;
 
                 // Tomorrow is the earliest date, so today can never be chosen.
@@ -122,7 +122,7 @@ namespace CalvaNor.ViewModels.ChangeOrderDate
                     string URL = BaseUrl + "postnextorderdate";
                     // Sent as MM/dd/yyyy whatever the device culture; if no day was tapped, the
                     // field is still DateTime default.
-                    var postValuesRequest = new ScheduleChangeRequestModel { Cid = customerId, NextOrderDate = DateSelectedForChangeOrder.ToString("MM/dd/yyyy") };
+                    var postValuesRequest = new ScheduleChangeRequestModel { Cid = customerId, NextOrderDate = DateSelectedForChangeOrder.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) };
 
                     var response = await _ApiManager.PostApiAsync<ScheduleChangeRequestModel, ChangeOrderDateModel>(postValuesRequest, URL);
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)

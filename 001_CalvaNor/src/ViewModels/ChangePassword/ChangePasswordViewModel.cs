@@ -96,8 +96,12 @@ namespace CalvaNor.ViewModels.ChangePassword
         [RelayCommand]
         async Task SubmitPasswordClicked()
         {
-            // The change is sent only when all three error flags are clear. Otherwise the tap does
-            // nothing and shows no message.
+            // Each field is checked as on leaving it, so one never left is checked too. The
+            // change is sent only when all three error flags are clear; otherwise the fields show
+            // their errors.
+            OldPassUnfocused(OldPassword);
+            NewPassUnfocused(NewPassword);
+            ExecuteConfirmPassUnfocused(ConfirmNewPassword ?? string.Empty, NewPassword);
             if (CurrentPasswordBool.Equals(false) && NewPasswordBool.Equals(false) && ConfirmPassBool.Equals(false))
             {
                 if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)

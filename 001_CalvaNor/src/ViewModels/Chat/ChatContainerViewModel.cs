@@ -47,7 +47,8 @@ namespace CalvaNor.ViewModels.Chat
             }
             catch (Exception)
             {
-
+                await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
+                await Microsoft.Maui.Controls.Application.Current.MainPage.Navigation.PopAsync();
             }
         }
     }

@@ -97,9 +97,10 @@ namespace CalvaNor.ViewModels.Checkout
             }
             catch (Exception ex)
             {
-                // Any exception, including a null response, is only written to the console and the
-                // user sees nothing.
+                // Any exception, including a null response, is written to the console and shown
+                // as the sync alert.
                 Console.WriteLine(ex.Message);
+                await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -113,46 +114,46 @@ namespace CalvaNor.ViewModels.Checkout
             // Only these eight symbols count; "Pass_123" gets no symbol mark.
             Regex symbol = new("(?=.*[!@#$%^&*])");
             // Each rule also updates its own checkmark image, so the images always reflect the
-            // latest text.
-            bool isStatisfied = false;
+            // latest text. The criteria are met only when every rule holds.
+            bool isStatisfied = true;
             if (eight_char.IsMatch(value))
             {
                 CharactersImg = "password_checkmark_navy";
-                isStatisfied = true;
             }
             else
             {
                 CharactersImg = "password_checkmark_grey";
+                isStatisfied = false;
             }
 
             if (upperCase.IsMatch(value) && lowerCase.IsMatch(value))
             {
                 UpperLowerImg = "password_checkmark_navy";
-                isStatisfied = true;
             }
             else
             {
                 UpperLowerImg = "password_checkmark_grey";
+                isStatisfied = false;
             }
 
             if (numbers.IsMatch(value))
             {
                 OneNumberImg = "password_checkmark_navy";
-                isStatisfied = true;
             }
             else
             {
                 OneNumberImg = "password_checkmark_grey";
+                isStatisfied = false;
             }
 
             if (symbol.IsMatch(value))
             {
                 OneSymbolImg = "password_checkmark_navy";
-                isStatisfied = true;
             }
             else
             {
                 OneSymbolImg = "password_checkmark_grey";
+                isStatisfied = false;
             }
             return isStatisfied;
         }
@@ -161,8 +162,9 @@ namespace CalvaNor.ViewModels.Checkout
         void RePasswordTextChanged(object x)
         {
             var eventargs = (TextChangedEventArgs)x;
-            // Clearing the field skips the check, so the mismatch message and match flag keep
-            // their previous values.
+            // Clearing the field skips the check, so the mismatch message keeps its previous
+            // value, while the match flag drops.
+            IsPasswordsMatch = false;
             if (eventargs.NewTextValue.Length > 0)
             {
                 // Ordinal, case-sensitive compare of untrimmed text, while submission trims both
@@ -184,6 +186,8 @@ namespace CalvaNor.ViewModels.Checkout
         void PasswordTextChanged(object x)
         {
             var eventargs = (TextChangedEventArgs)x;
+            // Editing the password checks it against the re-entered one again.
+            IsPasswordsMatch = eventargs.NewTextValue.Equals(CustomerReEnteredPassword);
             // Clearing the field leaves the checkmarks and criteria flag as they were for the last
             // non-empty text.
             if (eventargs.NewTextValue.Length > 0)

@@ -65,8 +65,8 @@ namespace CalvaNor.ViewModels.Credits
                     string url = Config.GetBaseUrl() + "contactinfo" +"?contact=true";
 
                     ContactUsModel response = await _ApiManager.GetApiAsync<ContactUsModel>(url);
-                    // The response is read without a null check, so a null result throws and is
-                    // silently caught, leaving HtmlSource unset.
+                    // The response is read without a null check, so a null result throws into the
+                    // catch, which shows the sync alert and pops the page.
                     if (response.StatusCode == HttpStatusCode.OK && response.Success)
                     {
                         HtmlWebViewSource finalStr = new HtmlWebViewSource();
@@ -93,7 +93,8 @@ namespace CalvaNor.ViewModels.Credits
 
             catch (Exception ex)
             {
-               
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
+                await Application.Current.MainPage.Navigation.PopAsync();
             }
         }
         
@@ -151,7 +152,7 @@ namespace CalvaNor.ViewModels.Credits
             }
             catch (Exception ex)
             {
-
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 

@@ -63,7 +63,7 @@ namespace CalvaNor.ViewModels.DeleteAccount
             try
             {
                 // The command parameter is expected to be a string. Anything else throws here and
-                // is swallowed by the catch.
+                // lands in the catch, which shows the sync alert.
                 string Choice = (string)choice;
 
                 if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
@@ -106,6 +106,7 @@ namespace CalvaNor.ViewModels.DeleteAccount
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -199,6 +200,7 @@ namespace CalvaNor.ViewModels.DeleteAccount
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 

@@ -70,7 +70,10 @@ namespace CalvaNor.ViewModels.Explore
                     this.WebviewSource = result.PlayerEmbedUrl;
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                await MainThread.InvokeOnMainThreadAsync(() => Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK"));
+            }
         }
 
         #region COMMANDS

@@ -155,7 +155,7 @@ namespace CalvaNor.ViewModels.Explore
             }
             catch (Exception ex)
             {
-
+                await App.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -225,8 +225,8 @@ namespace CalvaNor.ViewModels.Explore
                         VideosListUnfiltered = VideosList;
                         // Keeps only the query part of the last-page link, from the '?' on. For
                         // example, "/videos?page=7" gives "?page=7". If Paging.Last has no '?',
-                        // IndexOf returns -1 and Substring throws, and the empty catch below hides
-                        // that.
+                        // IndexOf returns -1 and Substring throws into the catch below, which shows
+                        // the sync alert.
                         finalPageUrl = videoResponse.Paging.Last.Substring(videoResponse.Paging.Last.IndexOf('?'));
                     }
                     else
@@ -241,7 +241,7 @@ namespace CalvaNor.ViewModels.Explore
             }
             catch (Exception ex)
             {
-
+                await App.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 

@@ -59,7 +59,7 @@ namespace CalvaNor.ViewModels.ForgotPassword
                     // An empty validation message means the address passed every check.
                     if (validationMessage.Equals(string.Empty))
                     {
-                        var url = Config.GetBaseUrl() + "forgetpassword?email=" + CustomerEmail;
+                        var url = Config.GetBaseUrl() + "forgetpassword?email=" + Uri.EscapeDataString(CustomerEmail.Trim());
                         var result = await _ApiManager.GetApiAsync<LoginResponseModel>(url, false);
                         if (result.Success)
                         {
@@ -86,7 +86,10 @@ namespace CalvaNor.ViewModels.ForgotPassword
                     await Application.Current.MainPage.DisplayAlert("", "Please check your network connectivity", "OK");
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
+            }
         }
 
         #region VALIDATION

@@ -99,6 +99,7 @@ namespace CalvaNor.ViewModels.Home
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -142,6 +143,7 @@ namespace CalvaNor.ViewModels.Home
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -186,6 +188,7 @@ namespace CalvaNor.ViewModels.Home
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -228,6 +231,7 @@ namespace CalvaNor.ViewModels.Home
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -276,6 +280,7 @@ namespace CalvaNor.ViewModels.Home
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -312,7 +317,7 @@ namespace CalvaNor.ViewModels.Home
                 { "ItemUrl", DDVideoUrl },
                 { "ItemName",DDVideoTitle },
                 { "VideoId", _dDVideoId },
-                { "isArticle", true }
+                { "isArticle", false }
             };
             // All three detail taps go to the same page with the same four keys. The page tells
             // the cases apart by VideoId and isArticle.

@@ -140,7 +140,7 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
                         {
                             // Shown as full month name, day and year; a string that cannot be
                             // parsed throws into the outer catch, skipping the remaining setup.
-                            SubscriberSinceDate = DateTime.Parse(responseObject.Data.SubscriptionDate).ToString("MMMM d, yyyy");
+                            SubscriberSinceDate = DateTime.Parse(responseObject.Data.SubscriptionDate, System.Globalization.CultureInfo.InvariantCulture).ToString("MMMM d, yyyy");
                         }
 
                         // Runs before SetDates, so if either code is null the exception lands in
@@ -179,7 +179,7 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-
+            await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
         }
     }
 
@@ -193,15 +193,15 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
         try
         {
             _ReorderPushDays = standingOrder.Data.ReOrderPushDays;
-            DateTime nextProcessDate = Convert.ToDateTime(standingOrder.Data.TrueOrderDate);
-            DateTime maxDate = Convert.ToDateTime(standingOrder.Data.AllowedNextShipdateMove);
+            DateTime nextProcessDate = Convert.ToDateTime(standingOrder.Data.TrueOrderDate, System.Globalization.CultureInfo.InvariantCulture);
+            DateTime maxDate = Convert.ToDateTime(standingOrder.Data.AllowedNextShipdateMove, System.Globalization.CultureInfo.InvariantCulture);
 
             MinDate = DateTime.Today.AddDays(1);
             MaxDate = maxDate;
             if (nextProcessDate > DateTime.Today)
             {
 
-                SelectedDateForCalendar = DateTime.Parse(standingOrder.Data.TrueOrderDate);
+                SelectedDateForCalendar = DateTime.Parse(standingOrder.Data.TrueOrderDate, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         catch (Exception ex)
@@ -325,7 +325,7 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
                         ScheduleChangeRequestModel requestData = new ScheduleChangeRequestModel()
                         {
                             Cid = CustomerIdEncrypted.ToString(),
-                            NextOrderDate = SelectedDateForCalendar.ToString("MM/dd/yyyy")
+                            NextOrderDate = SelectedDateForCalendar.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture)
                         };
 
 
@@ -343,10 +343,10 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
                                 ShowDelayMonthsView = false;
                                 ShowPushedBackView = true;
 
-                                DateTime s1 = DateTime.Parse(standingOrderData.TrueOrderDate);
+                                DateTime s1 = DateTime.Parse(standingOrderData.TrueOrderDate, System.Globalization.CultureInfo.InvariantCulture);
                                 WillShipOnDate = s1.ToString("MMMM d, yyyy");
 
-                                DateTime s2 = DateTime.Parse(standingOrderData.LastDayOrderChange);
+                                DateTime s2 = DateTime.Parse(standingOrderData.LastDayOrderChange, System.Globalization.CultureInfo.InvariantCulture);
                                 LastDayChangeDate = s2.ToString("MMMM d, yyyy");
                             }
                             else
@@ -469,6 +469,7 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
                 ShowDelayMonthsView = false;
                 if (_ShowDelayView)
                 {
+                    _ShowDelayView = false;
                     ShowPreMainCancelView = true;
                     return;
                 }
@@ -738,6 +739,7 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
         catch (Exception ex)
         {
             //in case of any error, continue on the same page
+            await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
         }
 
     }

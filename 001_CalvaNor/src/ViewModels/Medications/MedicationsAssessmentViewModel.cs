@@ -15,7 +15,7 @@ namespace CalvaNor.ViewModels.Medications
         #region Variables
         /// <summary>
         /// Supplied by the constructor; every network call on this screen goes through it, so a
-        /// null here fails inside the catch blocks and shows nothing to the user.
+        /// null here fails inside the catch blocks, which show the sync alert.
         /// </summary>
         IApiManager _ApiManager;
 
@@ -105,7 +105,7 @@ namespace CalvaNor.ViewModels.Medications
                 {
                     string RequestUrl = Config.GetBaseUrl() + "getmedications?list=true";
                     // A null model shows the sync alert. A model whose Data is null throws in the
-                    // next lines and is swallowed by the catch, so nothing is shown.
+                    // next lines and the catch shows the same alert.
                     model = await _ApiManager.GetApiAsync<MedicationsResponseModel>(RequestUrl, false);
                     if (model != null)
                     {
@@ -120,6 +120,7 @@ namespace CalvaNor.ViewModels.Medications
                 }
                 catch (Exception ex)
                 {
+                    await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
                 }
             }
             else
@@ -168,12 +169,14 @@ namespace CalvaNor.ViewModels.Medications
                 else if (string.IsNullOrEmpty(model.NewTextValue))
                 {
                     ShowMedicineList = true;
+                    ShowNoResults = false;
                     MedicationsList = new ObservableCollection<Medication>(MedicationsUnflitered.Take(10));
                 }
                 IsAlphabetTapped = false;
             }
             catch (System.Exception ex)
             {
+                IsAlphabetTapped = false;
             }
         }
 
@@ -269,7 +272,7 @@ namespace CalvaNor.ViewModels.Medications
                     string medicationRequestUrl = Config.GetBaseUrl() + "advisoranswersnew";
                     AnswerResponseModel doneResponse = await _ApiManager.PostApiAsync<AnswerRequestModel, AnswerResponseModel>(model, medicationRequestUrl);
                     // Recommendations are refreshed only after the answers are saved, so they are
-                    // built from the new answers. A null response throws into the silent catch.
+                    // built from the new answers. A null response throws into the catch, which shows the sync alert.
                     if (doneResponse.Success)
                     {
 
@@ -313,6 +316,7 @@ namespace CalvaNor.ViewModels.Medications
             }
             catch (System.Exception e)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 

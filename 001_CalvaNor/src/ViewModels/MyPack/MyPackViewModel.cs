@@ -229,7 +229,7 @@ namespace CalvaNor.ViewModels.MyPack
 
                             if (!string.IsNullOrEmpty(response.Data.LastDayOrderChange))
                             {
-                                if (DateTime.Parse(response.Data.LastDayOrderChange) > DateTime.Now)
+                                if (DateTime.Parse(response.Data.LastDayOrderChange, System.Globalization.CultureInfo.InvariantCulture) > DateTime.Now)
                                     return;
                             }
                         }
@@ -247,6 +247,7 @@ namespace CalvaNor.ViewModels.MyPack
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 

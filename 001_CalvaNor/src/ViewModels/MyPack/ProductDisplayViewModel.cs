@@ -158,7 +158,7 @@ namespace CalvaNor.ViewModels.MyPack
             }
             catch (Exception ex)
             {
-
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -195,12 +195,12 @@ namespace CalvaNor.ViewModels.MyPack
 
                     response = await _ApiManager.PostApiAsync<AddRemoveProtocolSuppRequest, AddRemoveProtocolSuppResponse>(AddRemoveProtocolSuppRequest, endpoint);
 
-                    // On a non-OK status only SuccessMessage changes, so TaxMessage and
-                    // SubTotalText keep the values from the previous attempt.
+                    // On a non-OK status TaxMessage and SubTotalText are reset, so no values from
+                    // the previous attempt stay.
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
                         // Response is dereferenced for StatusCode above, so a null response
-                        // reaches the catch and no sheet opens.
+                        // reaches the catch, which shows the sync alert instead of the sheet.
                         if (response.Success == true && response is not null)
                         {
                                 // TaxMessage true pairs with the order value message; the failure
@@ -223,6 +223,8 @@ namespace CalvaNor.ViewModels.MyPack
                     else
                     {
                             // Status holds the text shown when the HTTP status is not OK.
+                            TaxMessage = false;
+                            SubTotalText = string.Empty;
                             SuccessMessage = response.Status;
                             WeakReferenceMessenger.Default.Send(new OpenBottomSheetMessage());
                     }
@@ -234,7 +236,7 @@ namespace CalvaNor.ViewModels.MyPack
             }
             catch (Exception ex)
             {
-
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
             IsBusy = false;
         }

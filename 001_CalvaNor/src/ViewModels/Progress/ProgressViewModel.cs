@@ -220,8 +220,8 @@ public partial class ProgressViewModel : BaseViewModel
 
                 }
                 // The server's start date replaces the constructor's fallback lower bound.
-                // DateTime.Parse uses the current culture.
-                MinDate = DateTime.Parse(result.CalendarStartDate);
+                // Parsed the same on every device, whatever its culture.
+                MinDate = DateTime.Parse(result.CalendarStartDate, System.Globalization.CultureInfo.InvariantCulture);
                 ShowFirstOrderShippedMessage = result.IsFirstPackageShipped;
             }
         }
@@ -242,7 +242,7 @@ public partial class ProgressViewModel : BaseViewModel
             {
                 // Each date gets a single event that carries only the completion percentage. A
                 // duplicate date makes Add throw, and the rest of the list is skipped.
-                _eventCollection.Add(DateTime.Parse(item.ProgressDate), new List<EventModel>() {
+                _eventCollection.Add(DateTime.Parse(item.ProgressDate, System.Globalization.CultureInfo.InvariantCulture), new List<EventModel>() {
                     new EventModel()
                     {
                         Name = string.Empty,
@@ -487,6 +487,7 @@ public partial class ProgressViewModel : BaseViewModel
                 else
                 {
                     Console.WriteLine(response.Success);
+                    await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
                 }
             }
             else
@@ -496,6 +497,7 @@ public partial class ProgressViewModel : BaseViewModel
         }
         catch (Exception)
         {
+            await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
         }
 
         // The busy flag and loaders are reset after the catch rather than inside the try, so they

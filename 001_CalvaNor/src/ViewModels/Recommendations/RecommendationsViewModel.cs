@@ -128,7 +128,7 @@ namespace CalvaNor.ViewModels.Recommendations
             }
             catch (Exception ex)
             {
-
+                await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -173,7 +173,7 @@ namespace CalvaNor.ViewModels.Recommendations
                         }
                         CustomerFirstName = apiResponse.Data.FirstName;
 
-                        var result = Convert.ToDouble(apiResponse.Data.TotalAmount) / 28;
+                        var result = Convert.ToDouble(apiResponse.Data.TotalAmount, System.Globalization.CultureInfo.InvariantCulture) / 28;
                         PerDayPrice = "$" + string.Format("{0:0.00}", result) + "/Day";
                         SubTotal = apiResponse.Data.SubTotal;
 
@@ -211,7 +211,7 @@ namespace CalvaNor.ViewModels.Recommendations
             }
             catch (Exception ex)
             {
-
+                await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -488,6 +488,7 @@ namespace CalvaNor.ViewModels.Recommendations
             }
             catch (Exception ex)
             {
+                await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
         [RelayCommand]
@@ -525,6 +526,7 @@ namespace CalvaNor.ViewModels.Recommendations
             }
             catch (Exception ex)
             {
+                await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 

@@ -71,6 +71,7 @@ public partial class RecShopAllViewModel : BaseViewModel
         }
         catch (Exception)
         {
+            await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
         }
     }
 

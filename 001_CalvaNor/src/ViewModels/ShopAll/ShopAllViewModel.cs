@@ -119,7 +119,7 @@ namespace CalvaNor.ViewModels.ShopAll
                 SupplementCategoriesResponseModel apiResponse = await _ApiManager.GetApiAsync<SupplementCategoriesResponseModel>(apiRequest, false);
 
                 // apiResponse is dereferenced for StatusCode before the null check, so a null
-                // response goes to the empty catch. The else branch covers only a non-OK status.
+                // response goes to the catch, which shows the sync alert. The else branch covers only a non-OK status.
                 // When the status is OK but Success is false, the category list is left unchanged
                 // and no message is shown.
                 if (apiResponse.StatusCode == HttpStatusCode.OK && apiResponse != null)
@@ -151,6 +151,7 @@ namespace CalvaNor.ViewModels.ShopAll
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
         internal async Task GetAllSupplements()
@@ -195,6 +196,7 @@ namespace CalvaNor.ViewModels.ShopAll
             }
             catch (Exception) 
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
         }
 
@@ -367,8 +369,8 @@ namespace CalvaNor.ViewModels.ShopAll
                     AddRemoveProtocolSuppResponse apiResponse = null;
 
                     var apiRequest = Config.GetBaseUrl() + "addsupplement";                            
-                    // If this call throws, the catch swallows the exception, no sheet opens, and
-                    // the code below still clears the loader and IsBusy.
+                    // If this call throws, the catch shows the sync alert, no sheet opens, and the
+                    // code below still clears the loader and IsBusy.
                     apiResponse = await _ApiManager.PostApiAsync<AddRemoveProtocolSuppRequest, AddRemoveProtocolSuppResponse>(apiParameter, apiRequest);
 
                     if (apiResponse.StatusCode == HttpStatusCode.OK)
@@ -396,8 +398,10 @@ namespace CalvaNor.ViewModels.ShopAll
                     }
                     else
                     {
-                        // TaxMessage and SubTotalText are not reset here, so the sheet may show
-                        // values left over from an earlier add.
+                        // TaxMessage and SubTotalText are reset, so the sheet shows no values left
+                        // over from an earlier add.
+                        TaxMessage = false;
+                        SubTotalText = string.Empty;
                         SuccessMessage = apiResponse.Status;                        
                         WeakReferenceMessenger.Default.Send<OpenBottomSheetMessage>(new OpenBottomSheetMessage());
                     }
@@ -414,8 +418,9 @@ namespace CalvaNor.ViewModels.ShopAll
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("", "We are temporarily having issues syncing data from our server. Please try again in sometime. Thank you!", "OK");
             }
-            // Both lines run after success, failure or a swallowed exception, so the item loader
+            // Both lines run after success, failure or a caught exception, so the item loader
             // and the busy flag are always released, except when the cast above throws.
             data.ShowLoader = false;
             IsBusy = false;
@@ -432,10 +437,11 @@ namespace CalvaNor.ViewModels.ShopAll
                 if (string.IsNullOrEmpty(item.NewTextValue))
                 {                   
                     // Clearing the search box assigns the same collection instance as the
-                    // unfiltered list. NoResultsView and the view flags are left as they are, so a
-                    // "no results" state from the last keystroke stays on screen until another
-                    // filter or search changes it.
-                    AllSupplementsList = AllSupplementsListUnfiltered;                   
+                    // unfiltered list, and shows it in place of a "no results" state from the last
+                    // keystroke.
+                    AllSupplementsList = AllSupplementsListUnfiltered;
+                    NoResultsView = false;
+                    ShowShopAllView = true;
                 }
                 else
                 {                    

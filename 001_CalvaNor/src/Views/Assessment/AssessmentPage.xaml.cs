@@ -34,10 +34,10 @@ public partial class AssessmentPage : ContentPage
         base.OnAppearing();
         if(!Config.CanNavigateBack)
         {
-            // With no saved "SignupData", this is an empty string and signupRequest is not usable
-            // below.
+            // With no saved "SignupData", this is an empty string and the question is asked with
+            // no gender or age.
             var signupData = Preferences.Default.Get("SignupData", string.Empty);
-            var signupRequest = JsonConvert.DeserializeObject<SignupRequestModel>(signupData);
+            var signupRequest = JsonConvert.DeserializeObject<SignupRequestModel>(signupData) ?? new SignupRequestModel { Gender = string.Empty };
             string questionId;
             // A StartingQuestionId of 0 means none was set, so the fixed id 59999 is used instead.
             if (Config.StartingQuestionId == 0)
