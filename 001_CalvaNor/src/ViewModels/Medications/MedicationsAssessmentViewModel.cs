@@ -272,7 +272,8 @@ namespace CalvaNor.ViewModels.Medications
                     string medicationRequestUrl = Config.GetBaseUrl() + "advisoranswersnew";
                     AnswerResponseModel doneResponse = await _ApiManager.PostApiAsync<AnswerRequestModel, AnswerResponseModel>(model, medicationRequestUrl);
                     // Recommendations are refreshed only after the answers are saved, so they are
-                    // built from the new answers. A null response throws into the catch, which shows the sync alert.
+                    // built from the new answers. A null response throws into the catch, which
+                    // shows the sync alert.
                     if (doneResponse.Success)
                     {
 

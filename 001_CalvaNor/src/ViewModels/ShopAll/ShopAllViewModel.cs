@@ -119,9 +119,9 @@ namespace CalvaNor.ViewModels.ShopAll
                 SupplementCategoriesResponseModel apiResponse = await _ApiManager.GetApiAsync<SupplementCategoriesResponseModel>(apiRequest, false);
 
                 // apiResponse is dereferenced for StatusCode before the null check, so a null
-                // response goes to the catch, which shows the sync alert. The else branch covers only a non-OK status.
-                // When the status is OK but Success is false, the category list is left unchanged
-                // and no message is shown.
+                // response goes to the catch, which shows the sync alert. The else branch covers
+                // only a non-OK status. When the status is OK but Success is false, the category
+                // list is left unchanged and no message is shown.
                 if (apiResponse.StatusCode == HttpStatusCode.OK && apiResponse != null)
                 {                   
                     if (apiResponse.Success)
