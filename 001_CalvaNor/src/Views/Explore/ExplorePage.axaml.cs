@@ -222,10 +222,9 @@ public partial class ExplorePage : global::Microsoft.Maui.Controls.ContentPage
         articlesList.Triggers.Add(NoResultsTrigger(typeof(StackLayout), "True", false));
         articlesList.Triggers.Add(NoResultsTrigger(typeof(StackLayout), "False", true));
         var articlesTemplate = new DataTemplate();
-        articlesTemplate.LoadTemplate = new dp
+        articlesTemplate.LoadTemplate = new ArticleItemTemplate
         {
             root = this,
-            parentValues = new object[] { articlesTemplate, articlesList, articlesScroll, articlesFilterStack, articlesFilterFrame, articlesView, container, absoluteView, this },
         }.LoadDataTemplate;
         BindableLayout.SetItemTemplate(articlesList, articlesTemplate);
         articlesScroll.Content = articlesList;
@@ -264,10 +263,9 @@ public partial class ExplorePage : global::Microsoft.Maui.Controls.ContentPage
         videoCollection.Triggers.Add(NoResultsTrigger(typeof(CollectionView), "True", false));
         videoCollection.Triggers.Add(NoResultsTrigger(typeof(CollectionView), "False", true));
         var videoTemplate = new DataTemplate();
-        videoTemplate.LoadTemplate = new dq
+        videoTemplate.LoadTemplate = new VideoItemTemplate
         {
             root = this,
-            parentValues = new object[] { videoTemplate, videoCollection, videoFilterStack, videoFilterFrame, videosView, container, absoluteView, this },
         }.LoadDataTemplate;
         videoCollection.ItemTemplate = videoTemplate;
         videoFilterStack.Children.Add(videoCollection);
@@ -427,19 +425,17 @@ public partial class ExplorePage : global::Microsoft.Maui.Controls.ContentPage
     }
 
     /// <summary>An article row: its image, title and reading time; a tap opens it.</summary>
-    sealed class dp
+    sealed class ArticleItemTemplate
     {
         public ExplorePage root;
-        public object[] parentValues;
 
         public object LoadDataTemplate() => Card(root, "ArticleTappedCommand", "ImageUrl", "Title", "MinuteRead");
     }
 
     /// <summary>A video row: its picture, name and length in seconds; a tap opens it.</summary>
-    sealed class dq
+    sealed class VideoItemTemplate
     {
         public ExplorePage root;
-        public object[] parentValues;
 
         public object LoadDataTemplate() => Card(root, "VideoTappedCommand", "Pictures.BaseLink", "Name", "Duration");
     }

@@ -227,10 +227,9 @@ public partial class MedicationsAssessmentPage : ContentPage
         medicationsListView.SetBinding(VisualElement.IsVisibleProperty, "ShowMedicineList");
         medicationsListView.SetBinding(ListView.ItemsSourceProperty, "MedicationsList");
         var medicationsTemplate = new DataTemplate();
-        medicationsTemplate.LoadTemplate = new cz
+        medicationsTemplate.LoadTemplate = new MedicationItemTemplate
         {
             root = this,
-            parentValues = new object[] { medicationsTemplate, medicationsListView, contentLayout, scrollView, this.ParentLayout, rootLayout, this },
         }.LoadDataTemplate;
         medicationsListView.ItemTemplate = medicationsTemplate;
         contentLayout.Children.Add(medicationsListView);
@@ -279,10 +278,9 @@ public partial class MedicationsAssessmentPage : ContentPage
         };
         selectedMedicationsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "SelectedMedications");
         var selectedMedicationsTemplate = new DataTemplate();
-        selectedMedicationsTemplate.LoadTemplate = new da
+        selectedMedicationsTemplate.LoadTemplate = new SelectedMedicationChipTemplate
         {
             root = this,
-            parentValues = new object[] { selectedMedicationsTemplate, selectedMedicationsLayout, contentLayout, scrollView, this.ParentLayout, rootLayout, this },
         }.LoadDataTemplate;
         BindableLayout.SetItemTemplate(selectedMedicationsLayout, selectedMedicationsTemplate);
         contentLayout.Children.Add(selectedMedicationsLayout);
@@ -298,10 +296,9 @@ public partial class MedicationsAssessmentPage : ContentPage
         };
         selectedMedicationsListView.SetBinding(ListView.ItemsSourceProperty, "SelectedMedications");
         var selectedMedicationsListTemplate = new DataTemplate();
-        selectedMedicationsListTemplate.LoadTemplate = new db
+        selectedMedicationsListTemplate.LoadTemplate = new SelectedMedicationItemTemplate
         {
             root = this,
-            parentValues = new object[] { selectedMedicationsListTemplate, selectedMedicationsListView, contentLayout, scrollView, this.ParentLayout, rootLayout, this },
         }.LoadDataTemplate;
         selectedMedicationsListView.ItemTemplate = selectedMedicationsListTemplate;
         contentLayout.Children.Add(selectedMedicationsListView);
@@ -409,10 +406,9 @@ public partial class MedicationsAssessmentPage : ContentPage
     }
 
     /// <summary>A row of the medications list: its check image and name; a tap picks it.</summary>
-    private sealed class cz
+    private sealed class MedicationItemTemplate
     {
         public MedicationsAssessmentPage root;
-        public object[] parentValues;
 
         public object LoadDataTemplate()
         {
@@ -429,10 +425,9 @@ public partial class MedicationsAssessmentPage : ContentPage
     }
 
     /// <summary>A chip of a picked medication; a tap removes it.</summary>
-    private sealed class da
+    private sealed class SelectedMedicationChipTemplate
     {
         public MedicationsAssessmentPage root;
-        public object[] parentValues;
 
         public object LoadDataTemplate()
         {
@@ -447,10 +442,9 @@ public partial class MedicationsAssessmentPage : ContentPage
     }
 
     /// <summary>A row of the picked medications list; a tap removes it.</summary>
-    private sealed class db
+    private sealed class SelectedMedicationItemTemplate
     {
         public MedicationsAssessmentPage root;
-        public object[] parentValues;
 
         public object LoadDataTemplate()
         {
