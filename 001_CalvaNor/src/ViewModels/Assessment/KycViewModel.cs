@@ -399,18 +399,18 @@ namespace CalvaNor.ViewModels.Assessment
         [RelayCommand]
         private void NameTextChanged(object obj)
         {
-            TextChangedEventArgs v = (TextChangedEventArgs)obj;
-            if (v.NewTextValue.Length > 0)
+            TextChangedEventArgs args = (TextChangedEventArgs)obj;
+            if (args.NewTextValue.Length > 0)
             {
                 // The text is trimmed first, so leading or trailing spaces pass, but "Mary Ann" is
                 // rejected.
-                if (!Regex.IsMatch(v.NewTextValue.Trim(), "^[a-zA-Z]+$"))
+                if (!Regex.IsMatch(args.NewTextValue.Trim(), "^[a-zA-Z]+$"))
                 {
                     // Not awaited, so the name is trimmed while the alert is still showing.
                     Application.Current.MainPage.DisplayAlert("", "Please enter english characters only.", "OK");
                     // Only the characters that are not letters are dropped, for example "An3n"
                     // becomes "Ann".
-                    CustomerName = Regex.Replace(v.NewTextValue, "[^a-zA-Z]", "");
+                    CustomerName = Regex.Replace(args.NewTextValue, "[^a-zA-Z]", "");
                 }
                 EnableNextButton = true;
             }
@@ -425,8 +425,8 @@ namespace CalvaNor.ViewModels.Assessment
         {
             // Any edit hides the invalid-email message until Next is tapped again.
             ShowAlertMessage = false;
-            TextChangedEventArgs v = (TextChangedEventArgs)x;
-            if (v.NewTextValue.Length > 0)
+            TextChangedEventArgs args = (TextChangedEventArgs)x;
+            if (args.NewTextValue.Length > 0)
             {
                 EnableNextButton = true;
             }

@@ -343,11 +343,11 @@ public partial class ManageSubscriptionViewModel : BaseViewModel
                                 ShowDelayMonthsView = false;
                                 ShowPushedBackView = true;
 
-                                DateTime s1 = DateTime.Parse(standingOrderData.TrueOrderDate, System.Globalization.CultureInfo.InvariantCulture);
-                                WillShipOnDate = s1.ToString("MMMM d, yyyy");
+                                DateTime trueOrderDate = DateTime.Parse(standingOrderData.TrueOrderDate, System.Globalization.CultureInfo.InvariantCulture);
+                                WillShipOnDate = trueOrderDate.ToString("MMMM d, yyyy");
 
-                                DateTime s2 = DateTime.Parse(standingOrderData.LastDayOrderChange, System.Globalization.CultureInfo.InvariantCulture);
-                                LastDayChangeDate = s2.ToString("MMMM d, yyyy");
+                                DateTime lastDayOrderChange = DateTime.Parse(standingOrderData.LastDayOrderChange, System.Globalization.CultureInfo.InvariantCulture);
+                                LastDayChangeDate = lastDayOrderChange.ToString("MMMM d, yyyy");
                             }
                             else
                             {

@@ -189,17 +189,17 @@ namespace CalvaNor.ViewModels.Medications
                 {
                     // Tapping a medication already selected removes it, and tapping one that is
                     // not selected adds it, so the same command both checks and unchecks.
-                    var y = (Medication)obj;
+                    var medication = (Medication)obj;
 
-                    if (SelectedMedications.Contains(y))
+                    if (SelectedMedications.Contains(medication))
                     {
-                        SelectedMedications.Remove(y);
+                        SelectedMedications.Remove(medication);
                     }
                     else
                     {
                         CheckBoxImage = "assessment_checkbox_unchecked";
                         EnableNextButton = true;
-                        SelectedMedications.Add(y);
+                        SelectedMedications.Add(medication);
                         // Clearing the search text raises TextChanged, which runs SearchMedication
                         // with empty text and resets the list to the first ten.
                         SearchText = string.Empty;
@@ -252,12 +252,12 @@ namespace CalvaNor.ViewModels.Medications
                     // medications" is submitted.
                     foreach (var item in SelectedMedications)
                     {
-                        Answer q = new Answer()
+                        Answer answer = new Answer()
                         {
                             QuestionAnswerId = item.MedicationId,
                             ActualAnswer = item.MedicationName
                         };
-                        medicationRequest.Add(q);
+                        medicationRequest.Add(answer);
                     }
 
                     AnswerRequestModel model = new AnswerRequestModel()

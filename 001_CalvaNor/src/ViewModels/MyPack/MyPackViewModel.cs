@@ -259,8 +259,8 @@ namespace CalvaNor.ViewModels.MyPack
         {
             try
             {
-                var x = (ProtocolModel)obj;
-                x.Expanded = !x.Expanded;
+                var protocol = (ProtocolModel)obj;
+                protocol.Expanded = !protocol.Expanded;
             }
             catch (Exception ex)
             {
@@ -280,7 +280,7 @@ namespace CalvaNor.ViewModels.MyPack
 
                 IsBusy = true;
 
-                var x = (PillModel)obj;
+                var pill = (PillModel)obj;
 
                 if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
                 {
@@ -291,9 +291,9 @@ namespace CalvaNor.ViewModels.MyPack
                     AddRemoveProtocolSuppRequest addRemoveProtocolSuppRequest = new()
                     {
                         Cid = customerId,
-                        NdcCode = x.UniqueId,
+                        NdcCode = pill.UniqueId,
                         Quantity = 1,
-                        ProtocolId = x.ProtocolId
+                        ProtocolId = pill.ProtocolId
                     };
 
                     var response = await _ApiManager.PostApiAsync<AddRemoveProtocolSuppRequest, AddRemoveProtocolSuppResponse>(addRemoveProtocolSuppRequest, url);
@@ -351,7 +351,7 @@ namespace CalvaNor.ViewModels.MyPack
 
                 IsBusy = true;
 
-                var x = (PillModel)obj;
+                var pill = (PillModel)obj;
 
                 if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
                 {
@@ -361,9 +361,9 @@ namespace CalvaNor.ViewModels.MyPack
                     AddRemoveProtocolSuppRequest addRemoveProtocolSuppRequest = new ()
                     {
                         Cid = customerId,
-                        NdcCode = x.UniqueId,
+                        NdcCode = pill.UniqueId,
                         Quantity = 1,
-                        ProtocolId = x.ProtocolId
+                        ProtocolId = pill.ProtocolId
                     };
 
                     var response = await _ApiManager.PostApiAsync<AddRemoveProtocolSuppRequest, AddRemoveProtocolSuppResponse>(addRemoveProtocolSuppRequest, url);
@@ -448,16 +448,16 @@ namespace CalvaNor.ViewModels.MyPack
 
                 IsBusy = true;
 
-                var x = (PillModel)obj;
+                var pill = (PillModel)obj;
 
-                var uniqueId = x.UniqueId;
+                var uniqueId = pill.UniqueId;
 
                 // Shell passes these as navigation parameters, so the keys must match what
                 // ProductDisplayPage reads.
                 var param = new Dictionary<string, object>
                 {
                     { "UniqueId", uniqueId },
-                    { "PillName", x.PillName },
+                    { "PillName", pill.PillName },
                     { "ShowAddBtn" ,false }
                 };
 

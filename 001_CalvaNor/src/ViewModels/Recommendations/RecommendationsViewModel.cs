@@ -239,7 +239,7 @@ namespace CalvaNor.ViewModels.Recommendations
 
                 // The command parameter must be a PillModel, because the cast throws otherwise.
                 // The product's UniqueId is sent as the NDC code, with one unit at a time.
-                var temp = (PillModel)obj;
+                var pill = (PillModel)obj;
 
                 if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
                 {
@@ -253,9 +253,9 @@ namespace CalvaNor.ViewModels.Recommendations
                     AddRemoveProtocolSuppRequest addRemoveRequestModel = new AddRemoveProtocolSuppRequest
                     {
                         Cid = customerId,
-                        NdcCode = temp.UniqueId,
+                        NdcCode = pill.UniqueId,
                         Quantity = 1,
-                        ProtocolId = temp.ProtocolId
+                        ProtocolId = pill.ProtocolId
                     };
 
                     var getResponse = await _ApiManager.PostApiAsync<AddRemoveProtocolSuppRequest, AddRemoveProtocolSuppResponse>(addRemoveRequestModel, url);
@@ -301,7 +301,7 @@ namespace CalvaNor.ViewModels.Recommendations
 
                 IsBusy = true;
 
-                var temp = (PillModel)obj;
+                var pill = (PillModel)obj;
 
                 if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
                 {
@@ -312,9 +312,9 @@ namespace CalvaNor.ViewModels.Recommendations
                     AddRemoveProtocolSuppRequest addRemoveRequestModel = new AddRemoveProtocolSuppRequest
                     {
                         Cid = customerId,
-                        NdcCode = temp.UniqueId,
+                        NdcCode = pill.UniqueId,
                         Quantity = 1,
-                        ProtocolId = temp.ProtocolId
+                        ProtocolId = pill.ProtocolId
                     };
 
                     var getResponse = await _ApiManager.PostApiAsync<AddRemoveProtocolSuppRequest, AddRemoveProtocolSuppResponse>(addRemoveRequestModel, url);
@@ -358,11 +358,11 @@ namespace CalvaNor.ViewModels.Recommendations
 
                 IsBusy = true;
 
-                var temp = (PillModel)obj;
+                var pill = (PillModel)obj;
                 await Shell.Current.GoToAsync($"ProductDisplayPage", true, new Dictionary<string, object>()
                 {
-                    ["UniqueId"] = temp.UniqueId,
-                    ["PillName"] = temp.PillName,
+                    ["UniqueId"] = pill.UniqueId,
+                    ["PillName"] = pill.PillName,
                     ["ShowAddBtn"] = true
                 });
             }
@@ -446,8 +446,8 @@ namespace CalvaNor.ViewModels.Recommendations
         {
             try
             {
-                RecommendedProtocols temp = (RecommendedProtocols)prod;
-                await PerformProductRemoval(false, temp);
+                RecommendedProtocols protocol = (RecommendedProtocols)prod;
+                await PerformProductRemoval(false, protocol);
             }
             catch (Exception ex)
             {
@@ -502,11 +502,11 @@ namespace CalvaNor.ViewModels.Recommendations
         {
             try
             {
-                RecommendedProtocols temp = (RecommendedProtocols)protocol;
+                RecommendedProtocols recommendedProtocol = (RecommendedProtocols)protocol;
                 AddRemoveProtocolFromCartRequestModel addRemoveRequestModel = new AddRemoveProtocolFromCartRequestModel
                 {
                     Cid = Preferences.Default.Get("CustomerID", string.Empty),
-                    ProtocolId = temp.ProtocolId
+                    ProtocolId = recommendedProtocol.ProtocolId
                 };
 
                 string url = Config.GetBaseUrl() + "addcartprotocol";

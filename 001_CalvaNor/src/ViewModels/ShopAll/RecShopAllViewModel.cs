@@ -52,10 +52,10 @@ public partial class RecShopAllViewModel : BaseViewModel
         {
             // Locale is split on "-" and the last part is taken as the country code, so "en-US"
             // gives "US"; a locale with no dash sends the whole string.
-            var s2 = IPlatformApplication.Current.Services.GetRequiredService<ILocaleService>().GetDeviceLocale().Split("-");
+            var localeParts = IPlatformApplication.Current.Services.GetRequiredService<ILocaleService>().GetDeviceLocale().Split("-");
             // Missing customer ID or promo code is sent as an empty query value rather than
             // omitted.
-            string url = Config.GetBaseUrl() + $"getallshoppingcartsupplements?c_id={Preferences.Default.Get("CustomerID", string.Empty)}&countrycode={s2.LastOrDefault()}&coupon={Preferences.Default.Get("AppPromocode", string.Empty)}";
+            string url = Config.GetBaseUrl() + $"getallshoppingcartsupplements?c_id={Preferences.Default.Get("CustomerID", string.Empty)}&countrycode={localeParts.LastOrDefault()}&coupon={Preferences.Default.Get("AppPromocode", string.Empty)}";
             var response = await _ApiManager.GetApiAsync<ShoppingSupplementResponseModel>(url, false);
 
             // Unfiltered list keeps the full catalogue so switching tabs never needs another

@@ -63,9 +63,9 @@ public partial class ExplorePage : ContentPage
         if (loaded)
             return;
         loaded = true;
-        Task task1 = _ExploreViewModel.GetExploreArticles();
+        Task articlesTask = _ExploreViewModel.GetExploreArticles();
         // Only the articles task is awaited below; videos load alongside.
         _ExploreViewModel.GetVideos();
-        await Task.WhenAll(task1);
+        await Task.WhenAll(articlesTask);
     }
 } 
