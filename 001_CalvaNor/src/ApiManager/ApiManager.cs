@@ -62,9 +62,6 @@ namespace CalvaNor.ApiManager
                     // JSON "null" deserializes to null, and the next line then throws; the catch
                     // turns that into a null result.
                     objectToReturn = JsonConvert.DeserializeObject<TResult>(content);
-                    // Assigning Success to itself changes nothing; Success stays whatever the JSON
-                    // body set.
-                    objectToReturn.Success = objectToReturn.Success;
                     objectToReturn.StatusCode = response.StatusCode;
                 }
 
@@ -105,7 +102,6 @@ namespace CalvaNor.ApiManager
                 {
                     var responseContent = await response.Content.ReadAsStringAsync();
                     objectToReturn = JsonConvert.DeserializeObject<TResult>(responseContent);
-                    objectToReturn.Success = objectToReturn.Success;
                     objectToReturn.StatusCode = response.StatusCode;
                 }
                 return objectToReturn;

@@ -168,7 +168,7 @@ public partial class ProgressViewModel : BaseViewModel
             {
                 // Only an OK status with Success set updates the figures. Any other response
                 // silently keeps the previous values.
-                ProgressGetPacksModel responseFromApi = await _ApiManager.GetApiAsync<ProgressGetPacksModel>(getPackDetailsUrl.ToString(), false);
+                ProgressGetPacksModel responseFromApi = await _ApiManager.GetApiAsync<ProgressGetPacksModel>(getPackDetailsUrl, false);
                 if (responseFromApi.StatusCode == HttpStatusCode.OK)
                 {
                     if (responseFromApi.Success)
@@ -328,7 +328,7 @@ public partial class ProgressViewModel : BaseViewModel
             if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
             {
                 var getPackDetailsUrl = Config.GetBaseUrl() + "GetPackDetails?c_id=" + Id + "&dt=" + selectedDate.ToString("yyyy-MM-dd");
-                ProgressGetPacksModel responseFromApi = await _ApiManager.GetApiAsync<ProgressGetPacksModel>(getPackDetailsUrl.ToString(), false);
+                ProgressGetPacksModel responseFromApi = await _ApiManager.GetApiAsync<ProgressGetPacksModel>(getPackDetailsUrl, false);
                 if (responseFromApi.StatusCode == HttpStatusCode.OK)
                 {
                     if (responseFromApi.Success)

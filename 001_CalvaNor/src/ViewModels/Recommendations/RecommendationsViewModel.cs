@@ -420,7 +420,6 @@ namespace CalvaNor.ViewModels.Recommendations
         [RelayCommand]
         async Task ShowShopAllTapped(object obj)
         {
-            var temp = Convert.ToString(obj);
             await Shell.Current.GoToAsync($"RecShopAllPage");
         }
 

@@ -66,6 +66,6 @@ public partial class ExplorePage : ContentPage
         Task articlesTask = _ExploreViewModel.GetExploreArticles();
         // Only the articles task is awaited below; videos load alongside.
         _ExploreViewModel.GetVideos();
-        await Task.WhenAll(articlesTask);
+        await articlesTask;
     }
 } 

@@ -57,9 +57,7 @@ public partial class ProductDisplayPage : ContentPage
         // already holds.
         if(!string.IsNullOrEmpty(UniqueId))
         {
-            Task runSupplementData = _ProductDisplayViewModel.GetSupplementData(UniqueId, PillName, ShowAddBtn);
-
-            await Task.WhenAll(runSupplementData);
+            await _ProductDisplayViewModel.GetSupplementData(UniqueId, PillName, ShowAddBtn);
         }
     }
 
