@@ -24,6 +24,8 @@ public abstract class Harness : IAsyncLifetime
         Store = Server.Services.GetRequiredService<CalvaNor.ApiServer.Store>();
         var url = Url = Server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
         Phone = await Phone.Start(url + "/", url + "/video", VideoToken, _ => { });
+        // The start page asks for the contact info; a test that counts requests begins after it.
+        await Phone.Until(() => { lock (Store.Requests) return Store.Requests.Contains("contactinfo"); });
     }
 
     public async Task DisposeAsync()
